@@ -1,0 +1,35 @@
+using UnityEngine;
+using EscapeGameData;
+
+public class ResultManager : MonoBehaviour
+{
+
+    [SerializeField]
+    UISprite fadesprite;
+
+    void Start()
+    {
+        if (!fadesprite.ActiveSelf())
+        {
+            fadesprite.SetActive();
+        }
+        StartCoroutine(MyEffect.AlphaFade(fadesprite, 0.8f, 0f));
+    }
+    public void OnPressBtnReview()
+    {
+        AudioController.Play("UIボタン系");
+        PlayerPrefs.SetString("ReviewFin", "Fin");
+        string url = PlayerPrefs.GetString("reviewurl");
+        Application.OpenURL(url);
+    }
+
+    public void OnpressSelectBtn()
+    {
+        fadesprite.SetActive();
+        StartCoroutine(MyEffect.AlphaFade(fadesprite, 0.5f, 255, () =>
+        {
+            AudioController.StopMusic();
+            Application.LoadLevel("StageSelect");
+        }));
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ShakeEffet : MonoBehaviour 
+{
+    private float speed;    
+    private bool isShaking;
+}
