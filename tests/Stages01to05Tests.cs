@@ -6,11 +6,11 @@ using Xunit;
 
 public class Stages01to05Tests : GameTest
 {
-	static GameObject Obj(string name, Transform parent, bool collider = true)
+	static GameObject Obj(string name, Transform parent)
 	{
 		var g = new GameObject(name);
 		g.transform.SetParent(parent, false);
-		if (collider) g.AddComponent<BoxCollider>();
+		g.AddComponent<BoxCollider>();
 		return g;
 	}
 

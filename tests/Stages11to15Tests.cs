@@ -23,7 +23,7 @@ public class Stages11to15Tests : GameTest
 		return g;
 	}
 
-	static SpriteRenderer Sprite(string name, Transform parent, bool collider = false)
+	static SpriteRenderer Rend(string name, Transform parent, bool collider = false)
 	{
 		var r = Make<SpriteRenderer>(name, parent);
 		if (collider) r.gameObject.AddComponent<BoxCollider>();
@@ -39,12 +39,16 @@ public class Stages11to15Tests : GameTest
 		Set(t, "カウント上限値", limit);
 		Set(t, "answer", new List<int>(answer));
 		var ups = new List<TenkeyBtn>();
-		for (int i = 0; i < answer.Length; i++) Set(ups.AddAndGet(Make<TenkeyBtn>("Key" + i, t.transform)), "pearent", t);
+		for (int i = 0; i < answer.Length; i++)
+		{
+			ups.Add(Make<TenkeyBtn>("Key" + i, t.transform));
+			Set(ups[i], "pearent", t);
+		}
 		Set(t, "upCountBtn", ups);
 		Set(t, "downCountBtn", new List<TenkeyBtn>(new TenkeyBtn[answer.Length]));
 		Set(t, "tenkeyDisplay", answer.Select((a, i) => Make<tk2dSprite>("Disp" + i, t.transform)).ToList());
-		Set(t, "spriteRendererDisplay", answer.Select((a, i) => Sprite("Panel" + i, t.transform)).ToList());
-		var ok = Sprite("OkBtn", t.transform, true);
+		Set(t, "spriteRendererDisplay", answer.Select((a, i) => Rend("Panel" + i, t.transform)).ToList());
+		var ok = Rend("OkBtn", t.transform, true);
 		Set(ok.gameObject.AddComponent<TenkeyOkBtn>(), "pearent", t);
 		Set(t, "okBtn", ok);
 		return t;
@@ -66,8 +70,8 @@ public class Stages11to15Tests : GameTest
 		var btns = new List<SpriteRenderer>();
 		for (int i = 0; i < 4; i++)
 		{
-			var b = btns.AddAndGet(Sprite("PushBtn" + i, p.transform));
-			var push = b.gameObject.AddComponent<PushPatternBtn>();
+			btns.Add(Rend("PushBtn" + i, p.transform));
+			var push = btns[i].gameObject.AddComponent<PushPatternBtn>();
 			Set(push, "pearent", p);
 			Set(push, "除去したい文字列", "PushBtn");
 		}
@@ -154,11 +158,11 @@ public class Stages11to15Tests : GameTest
 			t = Keypad<PanelTenkey>(sc.ZoomUp("UpTenkey").transform, 3, 2, 1, 3);
 			Set(t, "panelSprite", Enumerable.Range(0, 4).Select(i => new Sprite { name = "panel" + i }).ToList());
 			drawer = sc.RoomObject(2, "KitchenDrawer");
-			berry = Sprite("RemoveBerry", sc.Rooms[2], true).gameObject;
+			berry = Rend("RemoveBerry", sc.Rooms[2], true).gameObject;
 			Set(sc.Manager, "bgBerry", berry.GetComponent<SpriteRenderer>());
 			berry.SetActive(false);
 			bgLetter = LetterView(sc, out letter);
-			Set(sc.Manager, "manicure", nails = new[] { Sprite("Nail0", sc.Rooms[3]), Sprite("Nail1", sc.Rooms[3]) });
+			Set(sc.Manager, "manicure", nails = new[] { Rend("Nail0", sc.Rooms[3]), Rend("Nail1", sc.Rooms[3]) });
 			move = sc.RoomObject(3, "MoveManicure1");
 			red = Pick("ItemManicureRed", 1, "st11itemPolishRed", sc.Rooms[3]);
 		});
@@ -195,13 +199,13 @@ public class Stages11to15Tests : GameTest
 			p = Pattern(sc.ZoomUp("UpPatternTenkey").transform, 2, 0, 3);
 			sc.ZoomPoint(1, "BG_ItemBox");
 			boxLighter = Pick("ItemLighter", 1, "st12itemLighter", sc.ItemBoxOpen.transform);
-			var lit = Sprite("ItemLighter", sc.ItemUp("st12itemLighter").transform, true);
+			var lit = Rend("ItemLighter", sc.ItemUp("st12itemLighter").transform, true);
 			viewLighter = lit.gameObject;
 			Set(sc.Manager, "lighter", lit);
 			sc.ZoomPoint(2, "BG_st12ItemBox");
 			var big = sc.ZoomUp("Upst12ItemBox").transform;
-			closeBox = Sprite("CloseBox", big, true).gameObject;
-			var open = Sprite("OpenBox", big);
+			closeBox = Rend("CloseBox", big, true).gameObject;
+			var open = Rend("OpenBox", big);
 			openBox = open.gameObject;
 			letter = Pick("ItemLeter", 0, "itemLeter", open.transform);
 			Set(sc.Manager, "st12ItemBox", new[] { closeBox.GetComponent<SpriteRenderer>(), open });
@@ -253,7 +257,7 @@ public class Stages11to15Tests : GameTest
 			sc.ItemUp("st13itemStamp1");
 			sc.ZoomPoint(3, "BG_Note");
 			var note = sc.ZoomUp("UpNote").transform;
-			marks = Enumerable.Range(0, 5).Select(i => Sprite("SetStamp" + i, note, true)).ToArray();
+			marks = Enumerable.Range(0, 5).Select(i => Rend("SetStamp" + i, note, true)).ToArray();
 			foreach (var m in marks) m.enabled = false;
 			Set(sc.Manager, "stampMark", marks);
 			door = sc.RoomObject(4, "WashStandDoor");
@@ -296,13 +300,13 @@ public class Stages11to15Tests : GameTest
 			t = Keypad<KanaTenkey>(sc.ZoomUp("UpTenkey").transform, 4, 3, 1);
 			Set(t, "かなの基本画像名", "kana_");
 			Set(t, "kana", new List<string> { "あ", "い", "う", "え", "お" });
-			var onPot = Sprite("ItemToiFlower", sc.Rooms[1], true);
+			var onPot = Rend("ItemToiFlower", sc.Rooms[1], true);
 			flower = onPot.gameObject;
 			Make<SpriteRenderer>("Item1", onPot.transform).sprite = new Sprite { name = "st14itemFlower" };
 			Set(sc.Manager, "bgToiFlowerOnPot", onPot);
 			pot = sc.RoomObject(2, "SetToiFlower");
-			Set(sc.Manager, "setToiFlower", set = new[] { Sprite("Toi0", pot.transform), Sprite("Toi1", pot.transform) });
-			Set(sc.Manager, "hintMark", hints = new[] { Sprite("Hint0", pot.transform), Sprite("Hint1", pot.transform) });
+			Set(sc.Manager, "setToiFlower", set = new[] { Rend("Toi0", pot.transform), Rend("Toi1", pot.transform) });
+			Set(sc.Manager, "hintMark", hints = new[] { Rend("Hint0", pot.transform), Rend("Hint1", pot.transform) });
 			foreach (var r in set.Concat(hints)) r.enabled = false;
 			foreach (var r in hints) r.color = new Color(1f, 1f, 1f, 0f);
 			letter = Pick("ItemLeter", 0, "itemLeter", sc.ItemBoxOpen.transform);
@@ -347,13 +351,13 @@ public class Stages11to15Tests : GameTest
 			Set(t, "数字の基本画像名", "num_");
 			dish = Pick("ItemBreadOnDish", 1, "st15itemPanOnDish", sc.Rooms[1]);
 			toaster = sc.RoomObject(2, "ToaSter");
-			Set(sc.Manager, "lamp", lamps = new[] { Sprite("LampOff", toaster.transform), Sprite("LampOn", toaster.transform) });
+			Set(sc.Manager, "lamp", lamps = new[] { Rend("LampOff", toaster.transform), Rend("LampOn", toaster.transform) });
 			lamps[1].enabled = false;
-			bread = Sprite("ItemBread", toaster.transform, true);
+			bread = Rend("ItemBread", toaster.transform, true);
 			bread.enabled = bread.collider.enabled = false;
 			bread.gameObject.AddComponent<Animation>();
 			Make<SpriteRenderer>("Item2", bread.transform).sprite = new Sprite { name = "st15itemPan" };
-			pan = Sprite("PanInToaster", toaster.transform);
+			pan = Rend("PanInToaster", toaster.transform);
 			pan.gameObject.SetActive(false);
 			Set(sc.Manager, "breadOnToaster", bread);
 			Set(sc.Manager, "bgPanToster", pan);
@@ -366,9 +370,10 @@ public class Stages11to15Tests : GameTest
 		s.Tap(toaster);
 		Assert.True(bread.enabled && lamps[1].enabled && !lamps[0].enabled && pan.gameObject.activeSelf);
 		Assert.False(toaster.collider.enabled);
-		EngineHost.RunSeconds(3.2f);
-		Assert.True(lamps[0].enabled && !lamps[1].enabled && bread.collider.enabled);
-		Assert.True(lamps[0].enabled, "l0 " + string.Join("|", EngineHost.Errors)); Assert.False(lamps[1].enabled); Assert.True(bread.collider.enabled);
+		EngineHost.RunSeconds(2.5f);
+		Assert.True(lamps[0].enabled && !lamps[1].enabled && bread.animation.isPlaying && !bread.collider.enabled);
+		EngineHost.RunSeconds(0.7f);
+		Assert.True(bread.collider.enabled);
 		s.Tap(bread.gameObject);
 		Assert.False(pan.gameObject.activeSelf);
 		Assert.Contains("st15itemPan", s.Items.ItemName);
@@ -384,9 +389,4 @@ public class Stages11to15Tests : GameTest
 		TakeLetter(s, bgLetter, letter);
 		Cleared(s, 15);
 	}
-}
-
-static class Stages11to15ListExt
-{
-	public static T AddAndGet<T>(this List<T> list, T item) { list.Add(item); return item; }
 }

@@ -33,7 +33,9 @@ public class StageScene
 	public UISprite[] OwnItems = new UISprite[4], OwnItemBoxes = new UISprite[4], ChooseSprites = new UISprite[2];
 	public UIEventTrigger[] ItemBoxes = new UIEventTrigger[4], ChooseButtons = new UIEventTrigger[2], ClearButtons = new UIEventTrigger[2];
 	public UIEventTrigger LeftArrow, RightArrow, ZoomClose, ItemClose, WordsClose, WordsAdvance, MenuButton, MenuClose,
-		HintButton, HintClose, MenuHome, MenuSelect, Next, Retry, Home, Select;
+		HintButton, HintClose, MenuHome, MenuSelect, Next, Retry, Home, Select, InputOk;
+	public GameObject InputWindow;
+	public UIInput TextInput;
 	int ups;
 
 	public static Type StageType(int stage) { return typeof(GameManager).Assembly.GetType("Stage" + stage); }
@@ -207,6 +209,14 @@ public class StageScene
 		GameTest.Set(UI, "chooseLabel", labels);
 		GameTest.Set(UI, "menuStageNo", new[] { Make<UISprite>("MenuStageNo0", Menu.transform), Make<UISprite>("MenuStageNo1", Menu.transform) });
 		GameTest.Set(UI, "jointStageNo", new[] { Make<UISprite>("JointStageNo0", Joint.transform), Make<UISprite>("JointStageNo1", Joint.transform) });
+		InputWindow = Go("UIInput", UIRoot);
+		TextInput = Make<UIInput>("PlayerInput", InputWindow.transform);
+		TextInput.gameObject.AddComponent<BoxCollider>();
+		InputOk = Button<UI2DSprite>("InputOkBtn", UI, "AnswerCheckWord", InputWindow.transform);
+		GameTest.Set(UI, "uiInput", InputWindow);
+		GameTest.Set(UI, "playerInput", TextInput);
+		GameTest.Set(UI, "inputOkBtn", W<UI2DSprite>(InputOk));
+		InputWindow.SetActive(false);
 		Fill(UI, 2);
 		// BtnManager : UIManager holds its own copies of UIManager's serialized fields (GAPS 11.16): the same objects
 		foreach (FieldInfo u in typeof(UIManager).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -216,6 +226,9 @@ public class StageScene
 		Heart = Go("HeartEffect", UIRoot);
 		Heart.AddComponent<Animation>();
 		GameTest.Set(Effect, "hearteffet", new System.Collections.Generic.List<GameObject> { Heart });
+		var gnaw = Go("GnawEffect", UIRoot);
+		gnaw.AddComponent<Animation>();
+		GameTest.Set(Effect, "gnawEffect", gnaw);
 		UpItemBox = ZoomUp("UpItemBox");
 		ItemBoxClose = Go("ItemBoxClose", UpItemBox.transform);
 		ItemBoxClose.AddComponent<BoxCollider>();
@@ -240,7 +253,8 @@ public class StageScene
 	}
 
 	// Fills every still-empty serialized field of c declared below MonoBehaviour: a component → a new child object named
-	// after the field holding it, GameObject → new child, Sprite → new Sprite named after the field, arrays/lists → count such.
+	// after the field holding it, GameObject → new child, Sprite → new Sprite named after the field, arrays/lists → count such;
+	// other null strings/arrays/lists become empty, as Unity's serializer leaves them.
 	public static void Fill(Component c, int count)
 	{
 		for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
@@ -263,6 +277,9 @@ public class StageScene
 				}
 				else if (Fillable(ft) && (v == null || (v is UnityEngine.Object o && o == null)))
 					f.SetValue(c, New(ft, f.Name, c.transform));
+				else if (v == null && ft == typeof(string)) f.SetValue(c, "");
+				else if (v == null && (ft.IsArray || typeof(IList).IsAssignableFrom(ft)))
+					f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
 			}
 	}
 
