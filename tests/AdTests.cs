@@ -49,6 +49,16 @@ public class AdTests : GameTest
 		return go.GetComponent<WebViewObject>().Visibility;
 	}
 
+	// Shown as given at first, the other way after first, back after second.
+	static void Toggles(string name, bool shown, System.Action first, System.Action second)
+	{
+		Assert.Equal(shown, Shown(name));
+		first();
+		Assert.Equal(!shown, Shown(name));
+		second();
+		Assert.Equal(shown, Shown(name));
+	}
+
 	static string States(string prefix) { return string.Concat(Enumerable.Range(0, 3).Select(i => Shown(prefix + i.ToString("d2")) == true ? "1" : "0")); }
 
 	static string J(params object[] v) { return string.Join(",", v.Select(x => System.Convert.ToString(x, CultureInfo.InvariantCulture))); }
@@ -97,11 +107,7 @@ public class AdTests : GameTest
 		AdManager am = Build("rectanglemode", mode);
 		Assert.Equal(1, Count("AdRectangle"));
 		Assert.Equal(place, Place(name));
-		Assert.False(Shown(name));
-		am.RectangleShow("レクタングル");
-		Assert.True(Shown(name));
-		am.RectangleHide("");
-		Assert.False(Shown(name));
+		Toggles(name, false, () => am.RectangleShow("レクタングル"), () => am.RectangleHide(""));
 		AssertNoErrors();
 	}
 
@@ -117,11 +123,7 @@ public class AdTests : GameTest
 		Assert.Equal(name == null ? 0 : 1, Count("AdIcon"));
 		if (name == null) { AssertNoErrors(); return; }
 		Assert.Equal(place, Place(name));
-		Assert.True(Shown(name));
-		am.IconHide("アイコン");
-		Assert.False(Shown(name));
-		am.IconShow("アイコン");
-		Assert.True(Shown(name));
+		Toggles(name, true, () => am.IconHide("アイコン"), () => am.IconShow("アイコン"));
 		AssertNoErrors();
 	}
 

@@ -6,6 +6,7 @@ using UnityEngine;
 using EscapeGameData;
 using Xunit;
 using static ComponentScene;
+using static Keypads;
 
 public class ComponentTests : GameTest
 {
@@ -113,36 +114,32 @@ public class ComponentTests : GameTest
 	{
 		var gm = TenkeyReceiver.Make();
 		PatternTenkey pattern = null;
-		var btns = new List<SpriteRenderer>();
+		List<SpriteRenderer> btns = null;
 		Sprite up = new Sprite { name = "up" }, pressed = new Sprite { name = "pressed" };
 		EngineHost.Build(() =>
 		{
 			Make<EscapeGame>("EscapeGame");
-			pattern = Make<PatternTenkey>("PatternTenkey");
-			Set(pattern, "答え合わせするカウント", 3);
-			Set(pattern, "answer", new List<int> { 2, 1, 3 });
-			for (int i = 1; i <= 3; i++)
+			pattern = PatternPad(null, 2, 1, 3);
+			btns = Get<List<SpriteRenderer>>(pattern, "btn");
+			for (int i = 0; i < 4; i++)
 			{
-				var b = Make<PushPatternBtn>("Btn" + i, pattern.transform);
-				Set(b, "pearent", pattern); Set(b, "除去したい文字列", "Btn"); SetEnum(b, "witchEffet", i % 3);
-				Set(b, "エフェクト効果時間", 0.3f); Set(b, "元の画像", up); Set(b, "押した時に表示する画像", pressed);
-				btns.Add(b.gameObject.AddComponent<SpriteRenderer>());
-				btns[i - 1].sprite = up;
+				var b = btns[i].GetComponent<PushPatternBtn>();
+				SetEnum(b, "witchEffet", i % 3); Set(b, "エフェクト効果時間", 0.3f); Set(b, "元の画像", up); Set(b, "押した時に表示する画像", pressed);
+				btns[i].sprite = up;
 			}
-			Set(pattern, "btn", btns);
 		});
 		EscapeGame.Instance.GameManager = gm;
 		EngineHost.RunFrames(1);
-		foreach (int n in new[] { 1, 2, 3 }) EngineHost.Tap(btns[n - 1].gameObject);
+		Push(pattern, 1, 2, 3);
 		Assert.Equal(new[] { false }, gm.Got);
-		Assert.Same(pressed, btns[0].sprite);
-		Assert.Equal(Color.gray, btns[1].color);
+		Assert.Same(pressed, btns[1].sprite);
+		Assert.Equal(Color.gray, btns[2].color);
 		EngineHost.RunSeconds(0.3f);
-		Assert.Same(up, btns[0].sprite);
-		Assert.Equal(Color.white, btns[1].color);
-		foreach (int n in new[] { 2, 1 }) EngineHost.Tap(btns[n - 1].gameObject);
+		Assert.Same(up, btns[1].sprite);
+		Assert.Equal(Color.white, btns[2].color);
+		Push(pattern, 2, 1);
 		Assert.Equal(new[] { false }, gm.Got);
-		EngineHost.Tap(btns[2].gameObject);
+		Push(pattern, 3);
 		Assert.Equal(new[] { false, true }, gm.Got);
 		Assert.All(btns, b => Assert.False(b.collider.enabled));
 		AssertNoErrors();

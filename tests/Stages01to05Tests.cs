@@ -1,92 +1,27 @@
 // Stages 1–5 played as a player would: opening talk, puzzle chain, letter and saved clear.
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Keypads;
 
 public class Stages01to05Tests : GameTest
 {
-	static GameObject Obj(string name, Transform parent)
-	{
-		var g = new GameObject(name);
-		g.transform.SetParent(parent, false);
-		g.AddComponent<BoxCollider>();
-		return g;
-	}
-
-	// "ItemLeter" (what the player taps) holding pick-up "Item"+n whose sprite names the item.
-	static GameObject Pick(string tapName, int n, string item, Transform parent)
-	{
-		var g = Obj(tapName, parent);
-		Make<SpriteRenderer>("Item" + n, g.transform).sprite = new Sprite { name = item };
-		return g;
-	}
-
-	// A number tenkey checked by its OK button: up buttons "Num"+column, displays "num_"+count.
+	// A number tenkey checked by its OK button, displays "num_"+count.
 	static NumberTenkey Tenkey(Transform parent, params int[] answer)
 	{
-		var t = Make<NumberTenkey>("Tenkey", parent);
-		Set(t, "答え合わせのタイプ", Enum.ToObject(Get<object>(t, "答え合わせのタイプ").GetType(), 1));
-		Set(t, "ボタンの名前", "Num");
-		Set(t, "カウント上限値", 9);
+		var t = Keypads.Tenkey<NumberTenkey>(parent, 9, true, answer);
 		Set(t, "数字の基本画像名", "num_");
-		Set(t, "answer", new List<int>(answer));
-		var ups = new List<TenkeyBtn>();
-		var shown = new List<tk2dSprite>();
-		for (int i = 0; i < answer.Length; i++)
-		{
-			ups.Add(Make<TenkeyBtn>("Num" + i, t.transform));
-			Set(ups[i], "pearent", t);
-			shown.Add(Make<tk2dSprite>("Display" + i, t.transform));
-		}
-		Set(t, "upCountBtn", ups);
-		Set(t, "downCountBtn", new List<TenkeyBtn>(new TenkeyBtn[answer.Length]));
-		Set(t, "tenkeyDisplay", shown);
-		var ok = Make<SpriteRenderer>("OkBtn", t.transform);
-		ok.gameObject.AddComponent<BoxCollider>();
-		Set(ok.gameObject.AddComponent<TenkeyOkBtn>(), "pearent", t);
-		Set(t, "okBtn", ok);
 		return t;
-	}
-
-	static void Enter(StageScene s, NumberTenkey t, params int[] digits)
-	{
-		for (int i = 0; i < digits.Length; i++)
-			for (int n = 0; n < digits[i]; n++) s.Tap(t.transform.Find("Num" + i).gameObject);
-		s.Tap(t.transform.Find("OkBtn").gameObject);
-	}
-
-	// A wrong number first: "違うみたいだ" for a second, then the line before comes back; then presses on to the right one.
-	static void WrongThenRight(StageScene s, NumberTenkey t, int[] wrong, int[] more)
-	{
-		EngineHost.RunSeconds(0.6f);
-		string before = s.WordsText.text;
-		Enter(s, t, wrong);
-		EngineHost.RunSeconds(0.6f);
-		Assert.Equal("違うみたいだ...。", s.WordsText.text);
-		EngineHost.RunSeconds(1f);
-		Assert.Equal(before, s.WordsText.text);
-		Enter(s, t, more);
-	}
-
-	static void Cleared(StageScene s, int stage)
-	{
-		EngineHost.RunSeconds(1f);
-		Assert.Equal("Clear", PlayerPrefs.GetString("ClearStage" + stage, ""));
-		Assert.Contains("itemLeter", s.Items.ItemName);
-		Assert.True(s.Joint.activeSelf);
-		AssertNoErrors();
 	}
 
 	[Fact]
 	public void Stage1_TalkThenLetterClears()
 	{
 		GameObject letter = null;
-		var s = StageScene.Start(1, sc => letter = Pick("ItemLeter", 0, "itemLeter", sc.Rooms[0].transform));
+		var s = StageScene.Start(1, sc => letter = Letter(sc.Rooms[0].transform));
 		s.PlayOpeningTalk(true);
 		Assert.Equal("true", PlayerPrefs.GetString("loveryChoose_0"));
 		s.Tap(letter);
-		Cleared(s, 1);
+		Cleared(s);
 	}
 
 	[Fact]
@@ -96,11 +31,11 @@ public class Stages01to05Tests : GameTest
 		GameObject flower = null, letter = null, up = null;
 		var s = StageScene.Start(2, sc =>
 		{
-			flower = Pick("Itemst2Flower", 1, "st2itemFlower", sc.Rooms[1]);
+			flower = Pickup(sc.Rooms[1], "Itemst2Flower", 1, "st2itemFlower");
 			Set(sc.Manager, "tenkeyUp", sc.ZoomPoint(2, "BG_Tenkey"));
 			t = Tenkey((up = sc.ZoomUp("UpTenkey")).transform, 4, 0, 7);
 			sc.ItemBoxClose.collider.enabled = false;
-			letter = Pick("ItemLeter", 0, "itemLeter", sc.ItemBoxOpen.transform);
+			letter = Letter(sc.ItemBoxOpen.transform);
 		});
 		s.PlayOpeningTalk(false);
 		Assert.Equal("", PlayerPrefs.GetString("loveryChoose_1"));
@@ -108,13 +43,13 @@ public class Stages01to05Tests : GameTest
 		Assert.Equal("st2itemFlower", s.Items.ItemName[0]);
 		s.Tap(s.Rooms[2].Find("BG_Tenkey").gameObject);
 		Assert.True(StageScene.IsUp(up));
-		WrongThenRight(s, t, new[] { 4, 0, 6 }, new[] { 0, 0, 1 });
+		WrongThenRight(s, () => Enter(t, 4, 0, 6), () => Enter(t, 4, 0, 7));
 		Assert.Equal("num_7", t.transform.Find("Display2").GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
 		Assert.False(s.Rooms[2].Find("BG_Tenkey").collider.enabled);
 		s.Tap(s.ItemBoxClose);
 		Assert.True(s.ItemBoxOpen.activeSelf);
 		s.Tap(letter);
-		Cleared(s, 2);
+		Cleared(s);
 	}
 
 	[Fact]
@@ -123,8 +58,8 @@ public class Stages01to05Tests : GameTest
 		GameObject key = null, letter = null;
 		var s = StageScene.Start(3, sc =>
 		{
-			key = Pick("ItemKey", 1, "itemKey", sc.Rooms[3]);
-			letter = Pick("ItemLeter", 0, "itemLeter", sc.ItemBoxOpen.transform);
+			key = Pickup(sc.Rooms[3], "ItemKey", 1, "itemKey");
+			letter = Letter(sc.ItemBoxOpen.transform);
 		});
 		s.PlayOpeningTalk(true);
 		s.Tap(key);
@@ -135,7 +70,7 @@ public class Stages01to05Tests : GameTest
 		Assert.True(s.ItemBoxOpen.activeSelf);
 		Assert.False(s.OwnItems[0].enabled);
 		s.Tap(letter);
-		Cleared(s, 3);
+		Cleared(s);
 	}
 
 	[Fact]
@@ -145,8 +80,8 @@ public class Stages01to05Tests : GameTest
 		GameObject paper = null, piece = null, wall = null, door = null, letter = null;
 		var s = StageScene.Start(4, sc =>
 		{
-			paper = Pick("BaseSheel", 1, "st4BasePaper", sc.Rooms[2]);
-			piece = Obj("BaseSheel", sc.ItemUp("st4BasePaper").transform);
+			paper = Pickup(sc.Rooms[2], "BaseSheel", 1, "st4BasePaper");
+			piece = Make<BoxCollider>("BaseSheel", sc.ItemUp("st4BasePaper").transform).gameObject;
 			sc.ItemUp("st4itemWallDeko");
 			wall = sc.RoomObject(4, "SetWallDeko");
 			Set(sc.Manager, "bgTenkey", sc.ZoomPoint(4, "BG_Tenkey"));
@@ -157,7 +92,7 @@ public class Stages01to05Tests : GameTest
 			Set(sc.Manager, "washStandDoor", d);
 			var bg = Make<SpriteRenderer>("BgLetter", sc.Rooms[4]);
 			Set(sc.Manager, "bgLetter", bg);
-			letter = Pick("ItemLeter", 0, "itemLeter", bg.transform);
+			letter = Letter(bg.transform);
 			bg.gameObject.SetActive(false);
 			door = d.gameObject;
 		});
@@ -173,15 +108,15 @@ public class Stages01to05Tests : GameTest
 		Assert.True(tree[0].enabled && tree[1].enabled);
 		Assert.Equal("", s.Items.ItemName[0]);
 		s.Tap(s.Rooms[4].Find("BG_Tenkey").gameObject);
-		Enter(s, t, 2, 5, 1, 7);
+		Enter(t, 2, 5, 1, 7);
 		s.Tap(door);
 		Assert.False(door.GetComponent<SpriteRenderer>().enabled);
-		Enter(s, t, 0, 0, 0, 1);
+		Enter(t, 2, 5, 1, 8);
 		Assert.False(s.Rooms[4].Find("BG_Tenkey").collider.enabled);
 		s.Tap(door);
 		Assert.True(door.GetComponent<SpriteRenderer>().enabled);
 		s.Tap(letter);
-		Cleared(s, 4);
+		Cleared(s);
 	}
 
 	[Fact]
@@ -195,13 +130,13 @@ public class Stages01to05Tests : GameTest
 			Set(sc.Manager, "bgTenkey", sc.ZoomPoint(1, "BG_Tenkey"));
 			t = Tenkey(sc.ZoomUp("UpTenkey").transform, 3, 1, 9);
 			bgBattery = sc.ItemZoomPoint(1, "BG_st5itemBattery");
-			battery = Pick("ItemBattery", 1, "st5itemBattery", sc.ItemUp("st5itemBattery").transform);
+			battery = Pickup(sc.ItemUp("st5itemBattery").transform, "ItemBattery", 1, "st5itemBattery");
 			duck = sc.RoomObject(6, "DuckDall");
 			bgLetter = sc.ItemZoomPoint(6, "BG_itemLeter");
 			var r = bgLetter.gameObject.AddComponent<SpriteRenderer>();
 			r.color = new Color(1f, 1f, 1f, 0f);
 			bgLetter.collider.enabled = false;
-			letter = Pick("ItemLeter", 0, "itemLeter", sc.ItemUp("itemLeter").transform);
+			letter = Letter(sc.ItemUp("itemLeter").transform);
 			Set(sc.Manager, "bgBattery", bgBattery);
 			Set(sc.Manager, "bgLetter", bgLetter);
 			bgBattery.gameObject.SetActive(false);
@@ -210,7 +145,7 @@ public class Stages01to05Tests : GameTest
 		s.Tap(s.ItemBoxClose);
 		Assert.False(s.ItemBoxOpen.activeSelf);
 		s.Tap(s.Rooms[1].Find("BG_Tenkey").gameObject);
-		WrongThenRight(s, t, new[] { 3, 1, 8 }, new[] { 0, 0, 1 });
+		WrongThenRight(s, () => Enter(t, 3, 1, 8), () => Enter(t, 3, 1, 9));
 		s.Tap(s.ItemBoxClose);
 		Assert.True(s.ItemBoxOpen.activeSelf && bgBattery.gameObject.activeSelf);
 		s.Tap(bgBattery.gameObject);
@@ -227,6 +162,6 @@ public class Stages01to05Tests : GameTest
 		Assert.True(bgLetter.GetComponent<SpriteRenderer>().color.a == 1f && bgLetter.collider.enabled);
 		s.Tap(bgLetter.gameObject);
 		s.Tap(letter);
-		Cleared(s, 5);
+		Cleared(s);
 	}
 }

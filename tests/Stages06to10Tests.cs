@@ -1,71 +1,31 @@
 // Stages 6-10: each stage played from the opening talk through its puzzle chain to the letter and the saved clear.
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Keypads;
 
 public class Stages06to10Tests : GameTest
 {
 	StageScene s;
-	List<TenkeyBtn> keys;
 	Tenkey pad;
 	GameObject letter;
 
-	static void SetEnum(object t, string f, int v) { Set(t, f, System.Enum.ToObject(Get<object>(t, f).GetType(), v)); }
-
-	// Keypad of type T in zoom view "UpTenkey": one up button per column (name "Key"+column), optional OK button.
-	T Tenkey<T>(int columns, int[] answer, bool ok) where T : Tenkey
+	// The letter: zoom point "BG_itemLeter" (the stage's bgLetter, hidden: off until the puzzle opens it) → view
+	// "Item_itemLeter" holding the letter.
+	ItemZoomPoint Letter(Transform parent, bool hidden = true)
 	{
-		var tk = Make<T>("Tenkey", s.ZoomUp("UpTenkey").transform);
-		pad = tk;
-		keys = new List<TenkeyBtn>();
-		var shown = new List<tk2dSprite>();
-		var panels = new List<SpriteRenderer>();
-		for (int i = 0; i < columns; i++)
-		{
-			keys.Add(Make<TenkeyBtn>("Key" + i, tk.transform));
-			Set(keys[i], "pearent", tk);
-			shown.Add(Make<tk2dSprite>("Display" + i, tk.transform));
-			panels.Add(Make<SpriteRenderer>("Panel" + i, tk.transform));
-		}
-		Set(tk, "ボタンの名前", "Key");
-		Set(tk, "カウント上限値", 9);
-		Set(tk, "upCountBtn", keys);
-		Set(tk, "downCountBtn", new List<TenkeyBtn>(new TenkeyBtn[columns]));
-		Set(tk, "tenkeyDisplay", shown);
-		Set(tk, "spriteRendererDisplay", panels);
-		Set(tk, "answer", answer.ToList());
-		if (ok)
-		{
-			SetEnum(tk, "答え合わせのタイプ", 1);
-			var b = Make<SpriteRenderer>("OkButton", tk.transform);
-			b.gameObject.AddComponent<BoxCollider>();
-			Set(b.gameObject.AddComponent<TenkeyOkBtn>(), "pearent", tk);
-			Set(tk, "okBtn", b);
-		}
-		return tk;
-	}
-
-	// Counts each column up to the given digit (from wherever it is) and presses OK if there is one.
-	void Enter(params int[] digits)
-	{
-		var tk = Get<List<int>>(pad, "count");
-		for (int i = 0; i < digits.Length; i++)
-			while (tk[i] != digits[i]) s.Tap(keys[i].gameObject);
-		var ok = EngineHost.FindAny("OkButton");
-		if (ok != null) s.Tap(ok);
-	}
-
-	// The letter: zoom point "BG_itemLeter" (off until the puzzle opens it) → view "Item_itemLeter" with "ItemLeter"
-	// to tap and the sprite "Item0".
-	ItemZoomPoint Letter(Transform parent)
-	{
+		letter = Keypads.Letter(s.ItemUp("itemLeter").transform);
 		var bg = Make<ItemZoomPoint>("BG_itemLeter", parent);
-		GameObject view = s.ItemUp("itemLeter");
-		letter = Make<BoxCollider>("ItemLeter", view.transform).gameObject;
-		var sprite = Make<SpriteRenderer>("Item0", view.transform);
-		sprite.sprite = new Sprite { name = "itemLeter" };
+		Set(s.Manager, "bgLetter", bg);
+		bg.gameObject.SetActive(!hidden);
 		return bg;
+	}
+
+	// A keypad T in zoom view "UpTenkey", reached from zoom point "BG_Tenkey" in room (the stage's bgTenkey).
+	ZoomPoint Keypad<T>(int room, bool ok, params int[] answer) where T : Tenkey
+	{
+		pad = ZoomTenkey<T>(s, room, 9, ok, answer);
+		return Get<ZoomPoint>(s.Manager, "bgTenkey");
 	}
 
 	void Says(string text) { EngineHost.RunSeconds(0.6f); Assert.Equal(text, s.WordsText.text); }
@@ -75,65 +35,55 @@ public class Stages06to10Tests : GameTest
 
 	static SpriteRenderer Sprite(GameObject g, bool shown) { var r = g.AddComponent<SpriteRenderer>(); r.enabled = shown; return r; }
 
-	void TakeLetter(int stage, ItemZoomPoint bg)
+	// Leaves the zoom for the item box (its line shown if given) and taps its lid.
+	void TapTheBoxLid(string says = null)
 	{
-		s.Tap(bg.gameObject);
-		Assert.True(StageScene.IsUp(EngineHost.FindAny("Item_itemLeter")));
-		s.Tap(letter);
-		EngineHost.RunFrames(3);
-		Assert.Contains("itemLeter", s.Items.ItemName);
-		Assert.Equal("Clear", PlayerPrefs.GetString("ClearStage" + stage));
-		Assert.True(s.Joint.activeSelf);
-		AssertNoErrors();
+		s.Press(s.ZoomClose);
+		s.Tap(EngineHost.FindAny("BG_ItemBox"));
+		if (says != null) Says(says);
+		s.Tap(s.ItemBoxClose);
+	}
+
+	void TakeLetter(ItemZoomPoint bg)
+	{
+		Keypads.TakeLetter(s, bg.gameObject, letter);
+		Cleared(s);
 	}
 
 	[Fact]
 	public void Stage6_MarkPaperKeypadOpensTheBoxWithTheLetter()
 	{
-		ZoomPoint tenkey = null, box = null;
+		ZoomPoint tenkey = null;
 		ItemZoomPoint bg = null;
 		s = StageScene.Start(6, x =>
 		{
 			s = x;
 			x.RoomObject(0, "ItemMemo");
 			x.Item(0, 1, "st6itemMarkPaper");
-			tenkey = x.ZoomPoint(0, "BG_Tenkey");
-			box = x.ZoomPoint(1, "BG_ItemBox");
-			Tenkey<MarkTenkey>(3, new[] { 2, 0, 5 }, true);
+			tenkey = Keypad<MarkTenkey>(0, true, 2, 0, 5);
+			x.ZoomPoint(1, "BG_ItemBox");
 			bg = Letter(x.UpItemBox.transform);
-			bg.gameObject.SetActive(false);
-			Set(x.Manager, "bgTenkey", tenkey);
-			Set(x.Manager, "bgLetter", bg);
 		});
 		s.PlayOpeningTalk(true);
 		s.Tap(EngineHost.FindAny("ItemMemo"));
 		Assert.Equal("st6itemMarkPaper", s.OwnItems[0].spriteName);
 		s.Tap(tenkey.gameObject);
 		Says("共通 短文22");
-		s.Press(s.ZoomClose);
-		s.Tap(box.gameObject);
-		s.Tap(s.ItemBoxClose);
+		TapTheBoxLid();
 		Assert.True(s.ItemBoxClose.activeSelf);
 		s.Press(s.ZoomClose);
 		s.Tap(tenkey.gameObject);
-		Enter(2, 0, 4);
-		Says("違うみたいだ...。");
-		EngineHost.RunSeconds(0.6f);
-		Enter(2, 0, 5);
-		Says("共通 短文18");
+		WrongThenRight(s, () => Enter(pad, 2, 0, 4), () => Enter(pad, 2, 0, 5));
 		Assert.False(tenkey.collider.enabled);
-		s.Press(s.ZoomClose);
-		s.Tap(box.gameObject);
-		Says("共通 短文21");
-		s.Tap(s.ItemBoxClose);
+		TapTheBoxLid("共通 短文21");
 		Assert.True(s.ItemBoxOpen.activeSelf && bg.gameObject.activeSelf && !tenkey.gameObject.activeSelf);
-		TakeLetter(6, bg);
+		TakeLetter(bg);
 	}
 
 	[Fact]
 	public void Stage7_PostCardHintKeypadOpensTheHouseAndTheBox()
 	{
-		ZoomPoint tenkey = null, box = null, houseView = null, stand = null;
+		ZoomPoint tenkey = null, houseView = null, stand = null;
 		ItemZoomPoint bg = null;
 		SpriteRenderer card = null;
 		SpriteRenderer[] house = null;
@@ -144,18 +94,14 @@ public class Stages06to10Tests : GameTest
 			x.Item(0, 1, "st7itemPostCard");
 			stand = x.ZoomPoint(1, "BG_PictureStand");
 			card = Sprite(Make<BoxCollider>("SetPostCard", x.ZoomUp("UpPictureStand").transform).gameObject, false);
-			tenkey = x.ZoomPoint(2, "BG_Tenkey");
-			Tenkey<NumberTenkey>(4, new[] { 1, 2, 2, 5 }, true);
+			tenkey = Keypad<NumberTenkey>(2, true, 1, 2, 2, 5);
 			houseView = x.ZoomPoint(3, "BG_House");
 			var up = x.ZoomUp("UpHouse").transform;
 			house = new[] { Sprite(Make<BoxCollider>("CloseHouse", up).gameObject, true), Sprite(Make<BoxCollider>("OpenHouse", up).gameObject, true) };
 			house[0].collider.enabled = false;
 			house[1].gameObject.SetActive(false);
-			box = x.ZoomPoint(3, "BG_ItemBox");
+			x.ZoomPoint(3, "BG_ItemBox");
 			bg = Letter(x.UpItemBox.transform);
-			bg.gameObject.SetActive(false);
-			Set(x.Manager, "bgTenkey", tenkey);
-			Set(x.Manager, "bgLetter", bg);
 			Set(x.Manager, "house", house);
 		});
 		s.PlayOpeningTalk(true);
@@ -169,28 +115,22 @@ public class Stages06to10Tests : GameTest
 		s.Press(s.ZoomClose);
 		s.Tap(tenkey.gameObject);
 		Says("共通 短文23");
-		Enter(1, 2, 2, 4);
-		Says("違うみたいだ...。");
-		EngineHost.RunSeconds(0.6f);
-		Enter(1, 2, 2, 5);
-		Says("共通 短文18");
+		WrongThenRight(s, () => Enter(pad, 1, 2, 2, 4), () => Enter(pad, 1, 2, 2, 5));
 		s.Press(s.ZoomClose);
 		s.Tap(houseView.gameObject);
 		Says("st7 短文4");
 		s.Tap(house[0].gameObject);
 		Assert.True(house[1].gameObject.activeSelf && !house[0].gameObject.activeSelf);
 		Says("st7 短文5");
-		s.Press(s.ZoomClose);
-		s.Tap(box.gameObject);
-		s.Tap(s.ItemBoxClose);
+		TapTheBoxLid();
 		Assert.True(s.ItemBoxOpen.activeSelf && bg.gameObject.activeSelf);
-		TakeLetter(7, bg);
+		TakeLetter(bg);
 	}
 
 	[Fact]
 	public void Stage8_ThreeButtonsSetInTheRightOrderOpenTheBox()
 	{
-		ZoomPoint baseView = null, box = null;
+		ZoomPoint baseView = null;
 		ItemZoomPoint bg = null;
 		var set = new SpriteRenderer[3];
 		var took = new SpriteRenderer[3];
@@ -205,11 +145,9 @@ public class Stages06to10Tests : GameTest
 				x.Item(0, i + 1, "st8itemBottun" + i);
 				set[i] = Sprite(Make<BoxCollider>("SetButton" + i, up).gameObject, false);
 			}
-			box = x.ZoomPoint(2, "BG_ItemBox");
+			x.ZoomPoint(2, "BG_ItemBox");
 			bg = Letter(x.UpItemBox.transform);
-			bg.gameObject.SetActive(false);
 			Set(x.Manager, "bgTenkey", baseView);
-			Set(x.Manager, "bgLetter", bg);
 			Set(x.Manager, "bgButton", took);
 			Set(x.Manager, "setButton", set);
 			Set(x.Manager, "answer", new[] { "st8itemBottun2", "st8itemBottun0", "st8itemBottun1" });
@@ -229,12 +167,9 @@ public class Stages06to10Tests : GameTest
 		foreach (int i in new[] { 2, 0, 1 }) { Use("st8itemBottun" + i); s.Tap(set[System.Array.IndexOf(new[] { 2, 0, 1 }, i)].gameObject); }
 		Says("共通 短文18");
 		Assert.False(baseView.collider.enabled);
-		s.Press(s.ZoomClose);
-		s.Tap(box.gameObject);
-		Says("共通 短文21");
-		s.Tap(s.ItemBoxClose);
+		TapTheBoxLid("共通 短文21");
 		Assert.True(s.ItemBoxOpen.activeSelf && bg.gameObject.activeSelf);
-		TakeLetter(8, bg);
+		TakeLetter(bg);
 	}
 
 	[Fact]
@@ -265,9 +200,7 @@ public class Stages06to10Tests : GameTest
 			Sprite(door, false);
 			door.collider.enabled = false;
 			bg = Letter(x.Rooms[2]);
-			bg.gameObject.SetActive(false);
 			Set(x.Manager, "bgTenkey", pattern);
-			Set(x.Manager, "bgLetter", bg);
 			Set(x.Manager, "bgMemo", memo);
 			Set(x.Manager, "pushBtn", push);
 			Set(x.Manager, "bgBottle", bottles);
@@ -299,43 +232,36 @@ public class Stages06to10Tests : GameTest
 		s.Press(s.ZoomClose);
 		s.Tap(door);
 		Assert.True(door.GetComponent<SpriteRenderer>().enabled && bg.gameObject.activeSelf);
-		TakeLetter(9, bg);
+		TakeLetter(bg);
 	}
 
 	[Fact]
 	public void Stage10_PanelKeypadOpensTheBoxHoldingTheLetter()
 	{
-		ZoomPoint tenkey = null, box = null;
+		ZoomPoint tenkey = null;
 		ItemZoomPoint bg = null;
 		s = StageScene.Start(10, x =>
 		{
 			s = x;
-			tenkey = x.ZoomPoint(0, "BG_Tenkey");
-			var tk = Tenkey<PanelTenkey>(3, new[] { 3, 1, 4 }, false);
-			Set(tk, "panelSprite", Enumerable.Range(0, 10).Select(i => new Sprite { name = "panel" + i }).ToList());
-			box = x.ZoomPoint(1, "BG_ItemBox");
-			bg = Letter(x.ItemBoxOpen.transform);
-			Set(x.Manager, "bgTenkey", tenkey);
+			tenkey = Keypad<PanelTenkey>(0, false, 3, 1, 4);
+			Set(pad, "panelSprite", Enumerable.Range(0, 10).Select(i => new Sprite { name = "panel" + i }).ToList());
+			x.ZoomPoint(1, "BG_ItemBox");
+			bg = Letter(x.ItemBoxOpen.transform, false);
 		});
 		s.PlayOpeningTalk(true);
 		s.Tap(tenkey.gameObject);
 		Says("共通 短文23");
-		Enter(3, 1, 3);
+		Enter(pad, 3, 1, 3);
 		Assert.Equal("panel3", EngineHost.FindAny("Panel2").GetComponent<SpriteRenderer>().sprite.name);
-		s.Press(s.ZoomClose);
-		s.Tap(box.gameObject);
-		s.Tap(s.ItemBoxClose);
+		TapTheBoxLid();
 		Assert.False(s.ItemBoxOpen.activeSelf);
 		s.Press(s.ZoomClose);
 		s.Tap(tenkey.gameObject);
-		Enter(3, 1, 4);
+		Enter(pad, 3, 1, 4);
 		Says("共通 短文18");
 		Assert.False(tenkey.collider.enabled);
-		s.Press(s.ZoomClose);
-		s.Tap(box.gameObject);
-		Says("共通 短文21");
-		s.Tap(s.ItemBoxClose);
+		TapTheBoxLid("共通 短文21");
 		Assert.True(s.ItemBoxOpen.activeSelf && !s.ItemBoxClose.activeSelf);
-		TakeLetter(10, bg);
+		TakeLetter(bg);
 	}
 }

@@ -4,25 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Keypads;
 
 public class Stages11to15Tests : GameTest
 {
-	static GameObject Obj(string name, Transform parent, bool collider = true)
-	{
-		var g = new GameObject(name);
-		g.transform.SetParent(parent, false);
-		if (collider) g.AddComponent<BoxCollider>();
-		return g;
-	}
-
-	// What the player taps (tapName) holding pick-up "Item"+n whose sprite names the item.
-	static GameObject Pick(string tapName, int n, string item, Transform parent)
-	{
-		var g = Obj(tapName, parent);
-		Make<SpriteRenderer>("Item" + n, g.transform).sprite = new Sprite { name = item };
-		return g;
-	}
-
 	static SpriteRenderer Rend(string name, Transform parent, bool collider = false)
 	{
 		var r = Make<SpriteRenderer>(name, parent);
@@ -30,78 +15,14 @@ public class Stages11to15Tests : GameTest
 		return r;
 	}
 
-	// A tenkey checked by its OK button: up buttons "Key"+column, displays "Disp"/"Panel"+column.
-	static T Keypad<T>(Transform parent, int limit, params int[] answer) where T : Tenkey
+	// Zooms on the pad, a wrong then the right entry: its zoom point goes off; back out of the zoom.
+	static void Solve(StageScene s, Action wrong, Action right)
 	{
-		var t = Make<T>("Tenkey", parent);
-		Set(t, "答え合わせのタイプ", Enum.ToObject(Get<object>(t, "答え合わせのタイプ").GetType(), 1));
-		Set(t, "ボタンの名前", "Key");
-		Set(t, "カウント上限値", limit);
-		Set(t, "answer", new List<int>(answer));
-		var ups = new List<TenkeyBtn>();
-		for (int i = 0; i < answer.Length; i++)
-		{
-			ups.Add(Make<TenkeyBtn>("Key" + i, t.transform));
-			Set(ups[i], "pearent", t);
-		}
-		Set(t, "upCountBtn", ups);
-		Set(t, "downCountBtn", new List<TenkeyBtn>(new TenkeyBtn[answer.Length]));
-		Set(t, "tenkeyDisplay", answer.Select((a, i) => Make<tk2dSprite>("Disp" + i, t.transform)).ToList());
-		Set(t, "spriteRendererDisplay", answer.Select((a, i) => Rend("Panel" + i, t.transform)).ToList());
-		var ok = Rend("OkBtn", t.transform, true);
-		Set(ok.gameObject.AddComponent<TenkeyOkBtn>(), "pearent", t);
-		Set(t, "okBtn", ok);
-		return t;
-	}
-
-	static void Enter(StageScene s, Tenkey t, params int[] digits)
-	{
-		for (int i = 0; i < digits.Length; i++)
-			for (int n = 0; n < digits[i]; n++) s.Tap(t.transform.Find("Key" + i).gameObject);
-		s.Tap(t.transform.Find("OkBtn").gameObject);
-	}
-
-	// A pattern pad: buttons "PushBtn0..3" report their number to the PatternTenkey.
-	static PatternTenkey Pattern(Transform parent, params int[] answer)
-	{
-		var p = Make<PatternTenkey>("PatternTenkey", parent);
-		Set(p, "答え合わせするカウント", answer.Length);
-		Set(p, "answer", new List<int>(answer));
-		var btns = new List<SpriteRenderer>();
-		for (int i = 0; i < 4; i++)
-		{
-			btns.Add(Rend("PushBtn" + i, p.transform));
-			var push = btns[i].gameObject.AddComponent<PushPatternBtn>();
-			Set(push, "pearent", p);
-			Set(push, "除去したい文字列", "PushBtn");
-		}
-		Set(p, "btn", btns);
-		return p;
-	}
-
-	static void Push(StageScene s, PatternTenkey p, params int[] seq)
-	{
-		foreach (int n in seq) s.Tap(p.transform.Find("PushBtn" + n).gameObject);
-	}
-
-	// Zooms on the pad (its line shown in full), a wrong entry: "違うみたいだ" for a second, the line before comes back.
-	static void ZoomThenWrong(StageScene s, string bgName, Action wrong)
-	{
-		s.Tap(GameObject.Find(bgName));
-		EngineHost.RunSeconds(0.5f);
-		string before = s.WordsText.text;
-		wrong();
-		EngineHost.RunSeconds(0.5f);
-		Assert.Equal("違うみたいだ...。", s.WordsText.text);
-		EngineHost.RunSeconds(1f);
-		Assert.Equal(before, s.WordsText.text);
-	}
-
-	static void Solved(StageScene s, ZoomPoint bgTenkey)
-	{
-		EngineHost.RunSeconds(0.5f);
-		Assert.Equal("共通 短文18", s.WordsText.text);
+		var bgTenkey = Get<ZoomPoint>(s.Manager, "bgTenkey");
+		s.Tap(bgTenkey.gameObject);
+		WrongThenRight(s, wrong, right);
 		Assert.False(bgTenkey.collider.enabled);
+		Close(s, s.ZoomClose);
 	}
 
 	// Selects the slot holding item (one press), or opens its item view too (two presses).
@@ -119,43 +40,40 @@ public class Stages11to15Tests : GameTest
 		s.Press(b);
 	}
 
-	static void Cleared(StageScene s, int stage)
+	static void Cleared(StageScene s)
 	{
-		EngineHost.RunSeconds(1f);
-		Assert.Equal("Clear", PlayerPrefs.GetString("ClearStage" + stage, ""));
-		Assert.Equal("true", PlayerPrefs.GetString("loveryChoose_" + (stage - 1), ""));
-		Assert.Contains("itemLeter", s.Items.ItemName);
-		Assert.True(s.Joint.activeSelf);
-		AssertNoErrors();
+		Keypads.Cleared(s);
+		Assert.Equal("true", PlayerPrefs.GetString("loveryChoose_" + (s.Stage - 1), ""));
 	}
 
 	// The letter's item view "Item_Letter" (reached by ItemZoomPoint bgLetter, hidden at first) holds "ItemLeter".
 	static ItemZoomPoint LetterView(StageScene sc, out GameObject letter)
 	{
 		var bg = sc.ItemZoomPoint(1, "BG_Letter");
-		letter = Pick("ItemLeter", 0, "itemLeter", sc.ItemUp("Letter").transform);
+		letter = Letter(sc.ItemUp("Letter").transform);
 		Set(sc.Manager, "bgLetter", bg);
 		bg.gameObject.SetActive(false);
 		return bg;
 	}
 
-	static void TakeLetter(StageScene s, ItemZoomPoint bg, GameObject letter)
+	// The door the pad opened shows the letter's zoom point; the letter clears the stage.
+	static void DoorThenLetter(StageScene s, GameObject door, ItemZoomPoint bgLetter, GameObject letter)
 	{
-		s.Tap(bg.gameObject);
-		Assert.True(StageScene.IsUp(letter.transform.parent.gameObject));
-		s.Tap(letter);
+		s.Tap(door);
+		Assert.True(bgLetter.gameObject.activeSelf);
+		TakeLetter(s, bgLetter.gameObject, letter);
+		Cleared(s);
 	}
 
 	[Fact]
 	public void Stage11_PanelCodeOpensDrawerBerryThenLetter()
 	{
-		PanelTenkey t = null; ZoomPoint bgTenkey = null; ItemZoomPoint bgLetter = null;
+		PanelTenkey t = null; ItemZoomPoint bgLetter = null;
 		GameObject letter = null, drawer = null, berry = null, red = null, move = null;
 		SpriteRenderer[] nails = null;
 		var s = StageScene.Start(11, sc =>
 		{
-			Set(sc.Manager, "bgTenkey", bgTenkey = sc.ZoomPoint(0, "BG_Tenkey"));
-			t = Keypad<PanelTenkey>(sc.ZoomUp("UpTenkey").transform, 3, 2, 1, 3);
+			t = ZoomTenkey<PanelTenkey>(sc, 0, 3, true, 2, 1, 3);
 			Set(t, "panelSprite", Enumerable.Range(0, 4).Select(i => new Sprite { name = "panel" + i }).ToList());
 			drawer = sc.RoomObject(2, "KitchenDrawer");
 			berry = Rend("RemoveBerry", sc.Rooms[2], true).gameObject;
@@ -164,7 +82,7 @@ public class Stages11to15Tests : GameTest
 			bgLetter = LetterView(sc, out letter);
 			Set(sc.Manager, "manicure", nails = new[] { Rend("Nail0", sc.Rooms[3]), Rend("Nail1", sc.Rooms[3]) });
 			move = sc.RoomObject(3, "MoveManicure1");
-			red = Pick("ItemManicureRed", 1, "st11itemPolishRed", sc.Rooms[3]);
+			red = Pickup(sc.Rooms[3], "ItemManicureRed", 1, "st11itemPolishRed");
 		});
 		s.PlayOpeningTalk(true);
 		s.Tap(move);
@@ -175,30 +93,26 @@ public class Stages11to15Tests : GameTest
 		Assert.Equal("st11itemPolishRed", s.Items.ItemName[0]);
 		s.Tap(drawer);
 		Assert.False(berry.activeSelf);
-		ZoomThenWrong(s, "BG_Tenkey", () => Enter(s, t, 2, 1, 2));
-		Enter(s, t, 0, 0, 1);
+		Solve(s, () => Enter(t, 2, 1, 2), () => Enter(t, 2, 1, 3));
 		Assert.Equal("panel3", t.transform.Find("Panel2").GetComponent<SpriteRenderer>().sprite.name);
-		Solved(s, bgTenkey);
-		Close(s, s.ZoomClose);
 		s.Tap(drawer);
 		Assert.True(berry.activeSelf);
 		s.Tap(berry);
 		Assert.False(berry.activeSelf);
-		TakeLetter(s, bgLetter, letter);
-		Cleared(s, 11);
+		TakeLetter(s, bgLetter.gameObject, letter);
+		Cleared(s);
 	}
 
 	[Fact]
 	public void Stage12_PatternOpensBoxLitLighterOpensBigBoxWithLetter()
 	{
-		PatternTenkey p = null; ZoomPoint bgTenkey = null;
+		PatternTenkey p = null;
 		GameObject boxLighter = null, viewLighter = null, closeBox = null, openBox = null, letter = null;
 		var s = StageScene.Start(12, sc =>
 		{
-			Set(sc.Manager, "bgTenkey", bgTenkey = sc.ZoomPoint(0, "BG_PatternTenkey"));
-			p = Pattern(sc.ZoomUp("UpPatternTenkey").transform, 2, 0, 3);
+			p = ZoomPatternPad(sc, 2, 0, 3);
 			sc.ZoomPoint(1, "BG_ItemBox");
-			boxLighter = Pick("ItemLighter", 1, "st12itemLighter", sc.ItemBoxOpen.transform);
+			boxLighter = Pickup(sc.ItemBoxOpen.transform, "ItemLighter", 1, "st12itemLighter");
 			var lit = Rend("ItemLighter", sc.ItemUp("st12itemLighter").transform, true);
 			viewLighter = lit.gameObject;
 			Set(sc.Manager, "lighter", lit);
@@ -207,22 +121,15 @@ public class Stages11to15Tests : GameTest
 			closeBox = Rend("CloseBox", big, true).gameObject;
 			var open = Rend("OpenBox", big);
 			openBox = open.gameObject;
-			letter = Pick("ItemLeter", 0, "itemLeter", open.transform);
+			letter = Letter(open.transform);
 			Set(sc.Manager, "st12ItemBox", new[] { closeBox.GetComponent<SpriteRenderer>(), open });
 			openBox.SetActive(false);
 		});
 		s.PlayOpeningTalk(true);
-		s.Tap(GameObject.Find("BG_ItemBox"));
-		s.Tap(s.ItemBoxClose);
-		Assert.False(s.ItemBoxOpen.activeSelf);
+		Assert.False(OpenItemBox(s));
 		Close(s, s.ZoomClose);
-		ZoomThenWrong(s, "BG_PatternTenkey", () => Push(s, p, 2, 3, 0));
-		Push(s, p, 2, 0, 3);
-		Solved(s, bgTenkey);
-		Close(s, s.ZoomClose);
-		s.Tap(GameObject.Find("BG_ItemBox"));
-		s.Tap(s.ItemBoxClose);
-		Assert.True(s.ItemBoxOpen.activeSelf);
+		Solve(s, () => Push(p, 2, 3, 0), () => Push(p, 2, 0, 3));
+		Assert.True(OpenItemBox(s));
 		s.Tap(boxLighter);
 		Select(s, "st12itemLighter", 2);
 		Assert.True(StageScene.IsUp(viewLighter.transform.parent.gameObject));
@@ -238,21 +145,20 @@ public class Stages11to15Tests : GameTest
 		Assert.False(closeBox.activeSelf);
 		Assert.True(openBox.activeSelf);
 		s.Tap(letter);
-		Cleared(s, 12);
+		Cleared(s);
 	}
 
 	[Fact]
 	public void Stage13_InkedStampMarksPatternDoorLetter()
 	{
-		PatternTenkey p = null; ZoomPoint bgTenkey = null; ItemZoomPoint bgLetter = null;
+		PatternTenkey p = null; ItemZoomPoint bgLetter = null;
 		GameObject stamp = null, ink = null, door = null, letter = null;
 		SpriteRenderer[] marks = null;
 		var s = StageScene.Start(13, sc =>
 		{
-			Set(sc.Manager, "bgTenkey", bgTenkey = sc.ZoomPoint(0, "BG_PatternTenkey"));
-			p = Pattern(sc.ZoomUp("UpPatternTenkey").transform, 1, 3, 2, 0);
-			stamp = Pick("StampOff", 2, "st13itemStamp0", sc.Rooms[1]);
-			ink = Pick("Ink", 1, "st13itemInk", sc.Rooms[2]);
+			p = ZoomPatternPad(sc, 1, 3, 2, 0);
+			stamp = Pickup(sc.Rooms[1], "StampOff", 2, "st13itemStamp0");
+			ink = Pickup(sc.Rooms[2], "Ink", 1, "st13itemInk");
 			Make<SpriteRenderer>("Item3", ink.transform).sprite = new Sprite { name = "st13itemStamp1" };
 			sc.ItemUp("st13itemStamp1");
 			sc.ZoomPoint(3, "BG_Note");
@@ -278,26 +184,19 @@ public class Stages11to15Tests : GameTest
 		Close(s, s.ZoomClose);
 		s.Tap(door);
 		Assert.False(bgLetter.gameObject.activeSelf);
-		ZoomThenWrong(s, "BG_PatternTenkey", () => Push(s, p, 1, 3, 0, 2));
-		Push(s, p, 1, 3, 2, 0);
-		Solved(s, bgTenkey);
-		Close(s, s.ZoomClose);
-		s.Tap(door);
-		Assert.True(bgLetter.gameObject.activeSelf);
-		TakeLetter(s, bgLetter, letter);
-		Cleared(s, 13);
+		Solve(s, () => Push(p, 1, 3, 0, 2), () => Push(p, 1, 3, 2, 0));
+		DoorThenLetter(s, door, bgLetter, letter);
 	}
 
 	[Fact]
 	public void Stage14_ToiFlowerShowsHintKanaOpensBoxWithLetter()
 	{
-		KanaTenkey t = null; ZoomPoint bgTenkey = null;
+		KanaTenkey t = null;
 		GameObject flower = null, pot = null, letter = null;
 		SpriteRenderer[] set = null, hints = null;
 		var s = StageScene.Start(14, sc =>
 		{
-			Set(sc.Manager, "bgTenkey", bgTenkey = sc.ZoomPoint(0, "BG_Tenkey"));
-			t = Keypad<KanaTenkey>(sc.ZoomUp("UpTenkey").transform, 4, 3, 1);
+			t = ZoomTenkey<KanaTenkey>(sc, 0, 4, true, 3, 1);
 			Set(t, "かなの基本画像名", "kana_");
 			Set(t, "kana", new List<string> { "あ", "い", "う", "え", "お" });
 			var onPot = Rend("ItemToiFlower", sc.Rooms[1], true);
@@ -309,7 +208,7 @@ public class Stages11to15Tests : GameTest
 			Set(sc.Manager, "hintMark", hints = new[] { Rend("Hint0", pot.transform), Rend("Hint1", pot.transform) });
 			foreach (var r in set.Concat(hints)) r.enabled = false;
 			foreach (var r in hints) r.color = new Color(1f, 1f, 1f, 0f);
-			letter = Pick("ItemLeter", 0, "itemLeter", sc.ItemBoxOpen.transform);
+			letter = Letter(sc.ItemBoxOpen.transform);
 			sc.ZoomPoint(3, "BG_ItemBox");
 		});
 		s.PlayOpeningTalk(true);
@@ -322,34 +221,26 @@ public class Stages11to15Tests : GameTest
 		Assert.All(hints, r => Assert.Equal(1f, r.color.a, 2));
 		Assert.Equal("st14 短文7", s.WordsText.text);
 		Assert.DoesNotContain("st14itemFlower", s.Items.ItemName);
-		s.Tap(GameObject.Find("BG_ItemBox"));
-		s.Tap(s.ItemBoxClose);
-		Assert.False(s.ItemBoxOpen.activeSelf);
+		Assert.False(OpenItemBox(s));
 		Close(s, s.ZoomClose);
-		ZoomThenWrong(s, "BG_Tenkey", () => Enter(s, t, 3, 0));
-		Enter(s, t, 0, 1);
-		Assert.Equal("kana_い", t.transform.Find("Disp1").GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
-		Solved(s, bgTenkey);
-		Close(s, s.ZoomClose);
-		s.Tap(GameObject.Find("BG_ItemBox"));
-		s.Tap(s.ItemBoxClose);
-		Assert.True(s.ItemBoxOpen.activeSelf);
+		Solve(s, () => Enter(t, 3, 0), () => Enter(t, 3, 1));
+		Assert.Equal("kana_い", t.transform.Find("Display1").GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
+		Assert.True(OpenItemBox(s));
 		s.Tap(letter);
-		Cleared(s, 14);
+		Cleared(s);
 	}
 
 	[Fact]
 	public void Stage15_ToastedBreadThenCodeDoorLetter()
 	{
-		NumberTenkey t = null; ZoomPoint bgTenkey = null; ItemZoomPoint bgLetter = null;
+		NumberTenkey t = null; ItemZoomPoint bgLetter = null;
 		GameObject dish = null, toaster = null, door = null, letter = null;
 		SpriteRenderer bread = null, pan = null; SpriteRenderer[] lamps = null;
 		var s = StageScene.Start(15, sc =>
 		{
-			Set(sc.Manager, "bgTenkey", bgTenkey = sc.ZoomPoint(0, "BG_Tenkey"));
-			t = Keypad<NumberTenkey>(sc.ZoomUp("UpTenkey").transform, 9, 5, 2, 4);
+			t = ZoomTenkey<NumberTenkey>(sc, 0, 9, true, 5, 2, 4);
 			Set(t, "数字の基本画像名", "num_");
-			dish = Pick("ItemBreadOnDish", 1, "st15itemPanOnDish", sc.Rooms[1]);
+			dish = Pickup(sc.Rooms[1], "ItemBreadOnDish", 1, "st15itemPanOnDish");
 			toaster = sc.RoomObject(2, "ToaSter");
 			Set(sc.Manager, "lamp", lamps = new[] { Rend("LampOff", toaster.transform), Rend("LampOn", toaster.transform) });
 			lamps[1].enabled = false;
@@ -379,14 +270,8 @@ public class Stages11to15Tests : GameTest
 		Assert.Contains("st15itemPan", s.Items.ItemName);
 		s.Tap(door);
 		Assert.False(bgLetter.gameObject.activeSelf);
-		ZoomThenWrong(s, "BG_Tenkey", () => Enter(s, t, 5, 2, 3));
-		Enter(s, t, 0, 0, 1);
-		Assert.Equal("num_4", t.transform.Find("Disp2").GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
-		Solved(s, bgTenkey);
-		Close(s, s.ZoomClose);
-		s.Tap(door);
-		Assert.True(bgLetter.gameObject.activeSelf);
-		TakeLetter(s, bgLetter, letter);
-		Cleared(s, 15);
+		Solve(s, () => Enter(t, 5, 2, 3), () => Enter(t, 5, 2, 4));
+		Assert.Equal("num_4", t.transform.Find("Display2").GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
+		DoorThenLetter(s, door, bgLetter, letter);
 	}
 }

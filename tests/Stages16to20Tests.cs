@@ -1,10 +1,10 @@
 // Stages 16–20 played as a player would: opening talk, puzzle chain, letter and saved clear; stage 20's two ends.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using EscapeGameData;
 using UnityEngine;
 using Xunit;
+using static Keypads;
 
 public class Stages16to20Tests : GameTest
 {
@@ -27,67 +27,15 @@ public class Stages16to20Tests : GameTest
 		}
 	}
 
-	// A tap target under parent whose pick-up sprite "Item"+n (named item) sits on it.
-	static GameObject Pickup(Transform parent, string name, int n, string item)
-	{
-		var g = new GameObject(name);
-		g.transform.SetParent(parent, false);
-		g.AddComponent<BoxCollider>();
-		Make<SpriteRenderer>("Item" + n, g.transform).sprite = new Sprite { name = item };
-		return g;
-	}
-
 	// A number tenkey with an OK button in zoom view "UpTenkey", reached from "BG_Tenkey" (the stage's bgTenkey) in room 0.
 	static NumberTenkey Tenkey(StageScene sc, params int[] answer)
 	{
-		Set(sc.Manager, "bgTenkey", sc.ZoomPoint(0, "BG_Tenkey"));
-		Transform up = sc.ZoomUp("UpTenkey").transform;
-		var t = Make<NumberTenkey>("NumberTenkey", up);
-		var ups = new List<TenkeyBtn>();
-		var show = new List<tk2dSprite>();
-		for (int i = 0; i < answer.Length; i++)
-		{
-			ups.Add(Make<TenkeyBtn>("Btn" + i, up));
-			Set(ups[i], "pearent", t);
-			show.Add(Make<tk2dSprite>("Digit" + i, up));
-		}
-		var ok = Make<SpriteRenderer>("OkBtn", up);
-		ok.gameObject.AddComponent<BoxCollider>();
-		Set(ok.gameObject.AddComponent<TenkeyOkBtn>(), "pearent", t);
-		Set(t, "答え合わせのタイプ", Enum.ToObject(typeof(Tenkey).GetNestedType("AnswerCheckType", System.Reflection.BindingFlags.NonPublic), 1));
-		Set(t, "ボタンの名前", "Btn");
-		Set(t, "カウント上限値", 9);
+		var t = ZoomTenkey<NumberTenkey>(sc, 0, 9, true, answer);
 		Set(t, "数字の基本画像名", "数字_");
-		Set(t, "answer", answer.ToList());
-		Set(t, "upCountBtn", ups);
-		Set(t, "downCountBtn", new List<TenkeyBtn>(new TenkeyBtn[answer.Length]));
-		Set(t, "tenkeyDisplay", show);
-		Set(t, "okBtn", ok);
 		return t;
 	}
 
 	static GameObject Find(string name) { return EngineHost.FindAny(name); }
-
-	// Opens the tenkey, enters digits and presses OK.
-	static void Enter(StageScene s, params int[] digits)
-	{
-		if (!EscapeGame.isZoomUp) s.Tap(Find("BG_Tenkey"));
-		for (int i = 0; i < digits.Length; i++)
-			while (Get<List<int>>(Find("NumberTenkey").GetComponent<NumberTenkey>(), "count")[i] != digits[i]) s.Tap(Find("Btn" + i));
-		s.Tap(Find("OkBtn"));
-		EngineHost.RunSeconds(0.6f);
-	}
-
-	// A wrong code first (the man says so), then the right one: the stage says "solved" (common line 18).
-	static void SolveTenkey(StageScene s, int[] wrong, int[] right, Action<StageScene, int[]> enter = null)
-	{
-		enter = enter ?? Enter;
-		enter(s, wrong);
-		Assert.Equal("違うみたいだ...。", s.WordsText.text);
-		EngineHost.RunSeconds(0.5f);
-		enter(s, right);
-		Assert.Equal("共通 短文18", s.WordsText.text);
-	}
 
 	static void CloseZooms(StageScene s)
 	{
@@ -95,19 +43,19 @@ public class Stages16to20Tests : GameTest
 		for (int n = 0; EscapeGame.isZoomUp && n < 5; n++) s.Press(s.ZoomClose);
 	}
 
-	// Letter taken: the stage is cleared and saved, the joint shows.
-	static void AssertCleared(StageScene s)
+	// Back out of the zooms: the item box opens and its letter clears the stage.
+	static void OpenBoxTakeLetter(StageScene s)
 	{
-		EngineHost.RunFrames(2);
-		Assert.Contains("itemLeter", s.Items.ItemName);
-		Assert.Equal("Clear", PlayerPrefs.GetString("ClearStage" + s.Stage, ""));
-		Assert.True(s.Joint.activeSelf);
-		AssertNoErrors();
+		CloseZooms(s);
+		Assert.True(OpenItemBox(s));
+		s.Tap(Find("ItemLeter"));
+		Cleared(s);
 	}
 
 	[Fact]
 	public void Stage16_SlippersCodeItemBoxLetter()
 	{
+		NumberTenkey t = null;
 		var s = StageScene.Start(16, sc =>
 		{
 			Pickup(sc.Rooms[0], "ItemSlipperLeft", 1, "st16itemSlipperLeft");
@@ -115,8 +63,8 @@ public class Stages16to20Tests : GameTest
 			Pickup(sc.Rooms[0], "Slipper", 3, "st16itemSlipper");
 			sc.ItemUp("st16itemSlipper");
 			sc.ZoomPoint(0, "BG_ItemBox");
-			Pickup(sc.ItemBoxOpen.transform, "ItemLeter", 0, "itemLeter");
-			Tenkey(sc, 1, 6);
+			Letter(sc.ItemBoxOpen.transform);
+			t = Tenkey(sc, 1, 6);
 		});
 		s.PlayOpeningTalk(true);
 		s.Tap(Find("ItemSlipperLeft"));
@@ -127,49 +75,18 @@ public class Stages16to20Tests : GameTest
 		Assert.Equal(new[] { "st16itemSlipper", "", "", "" }, s.Items.ItemName);
 		Assert.True(StageScene.IsUp(Find("Item_st16itemSlipper")));
 		CloseZooms(s);
-		s.Tap(Find("BG_ItemBox"));
-		s.Tap(s.ItemBoxClose);
-		Assert.False(s.ItemBoxOpen.activeSelf);
+		Assert.False(OpenItemBox(s));
 		CloseZooms(s);
-		SolveTenkey(s, new[] { 0, 0 }, new[] { 1, 6 });
-		CloseZooms(s);
-		s.Tap(Find("BG_ItemBox"));
-		s.Tap(s.ItemBoxClose);
-		Assert.True(s.ItemBoxOpen.activeSelf);
-		s.Tap(Find("ItemLeter"));
-		AssertCleared(s);
-	}
-
-	// A pattern tenkey in "UpPatternTenkey" (from "BG_PatternTenkey", the stage's bgTenkey): buttons "Pattern0..3".
-	static void PatternTenkey(StageScene sc, params int[] answer)
-	{
-		Set(sc.Manager, "bgTenkey", sc.ZoomPoint(0, "BG_PatternTenkey"));
-		Transform up = sc.ZoomUp("UpPatternTenkey").transform;
-		var t = Make<PatternTenkey>("PatternTenkey", up);
-		var btns = new List<SpriteRenderer>();
-		for (int i = 0; i < 4; i++)
-		{
-			btns.Add(Make<SpriteRenderer>("Pattern" + i, up));
-			var b = btns[i].gameObject.AddComponent<PushPatternBtn>();
-			Set(b, "pearent", t);
-			Set(b, "除去したい文字列", "Pattern");
-		}
-		Set(t, "答え合わせするカウント", answer.Length);
-		Set(t, "btn", btns);
-		Set(t, "answer", answer.ToList());
-	}
-
-	static void PressPattern(StageScene s, int[] pattern)
-	{
-		if (!EscapeGame.isZoomUp) s.Tap(Find("BG_PatternTenkey"));
-		foreach (int n in pattern) s.Tap(Find("Pattern" + n));
-		EngineHost.RunSeconds(0.6f);
+		s.Tap(Find("BG_Tenkey"));
+		WrongThenRight(s, () => Enter(t, 0, 0), () => Enter(t, 1, 6));
+		OpenBoxTakeLetter(s);
 	}
 
 	[Fact]
 	public void Stage17_BathPowderSealPatternWashStandLetter()
 	{
 		SpriteRenderer[] dac = null;
+		PatternTenkey pattern = null;
 		var s = StageScene.Start(17, sc =>
 		{
 			sc.RoomObject(0, "KitchenDrawer");
@@ -185,10 +102,10 @@ public class Stages16to20Tests : GameTest
 			sc.ZoomUp("UpDac").AddComponent<BoxCollider>();
 			dac = new[] { Make<SpriteRenderer>("Dac0", null), Make<SpriteRenderer>("Dac1", null) };
 			Set(sc.Manager, "dac", dac);
-			PatternTenkey(sc, 2, 0, 3);
+			pattern = ZoomPatternPad(sc, 2, 0, 3);
 			sc.RoomObject(0, "WashStandDoor");
 			var letter = sc.ItemZoomPoint(0, "BG_Leter");
-			Pickup(letter.transform, "ItemLeter", 0, "itemLeter");
+			Letter(letter.transform);
 			letter.gameObject.SetActive(false);
 			Set(sc.Manager, "bgLetter", letter);
 		});
@@ -213,17 +130,19 @@ public class Stages16to20Tests : GameTest
 		CloseZooms(s);
 		s.Tap(Find("WashStandDoor"));
 		Assert.False(Find("BG_Leter").activeSelf);
-		SolveTenkey(s, new[] { 0, 0, 0 }, new[] { 2, 0, 3 }, PressPattern);
+		s.Tap(Find("BG_PatternTenkey"));
+		WrongThenRight(s, () => Push(pattern, 0, 0, 0), () => Push(pattern, 2, 0, 3));
 		CloseZooms(s);
 		s.Tap(Find("WashStandDoor"));
 		s.Tap(Find("ItemLeter"));
-		AssertCleared(s);
+		Cleared(s);
 	}
 
 	[Fact]
 	public void Stage18_UmbrellaMemoCodeItemBoxLetter()
 	{
 		SpriteRenderer[] umbrella = null;
+		NumberTenkey t = null;
 		var s = StageScene.Start(18, sc =>
 		{
 			sc.RoomObject(0, "Umbrella");
@@ -235,8 +154,8 @@ public class Stages16to20Tests : GameTest
 			fall.gameObject.AddComponent<Animation>();
 			Set(sc.Manager, "hintMemo", new[] { memo, fall });
 			sc.ZoomPoint(0, "BG_ItemBox");
-			Pickup(sc.ItemBoxOpen.transform, "ItemLeter", 0, "itemLeter");
-			Tenkey(sc, 4, 2, 9);
+			Letter(sc.ItemBoxOpen.transform);
+			t = Tenkey(sc, 4, 2, 9);
 		});
 		s.PlayOpeningTalk(true);
 		Assert.False(Find("ItemHintMemo").activeSelf);
@@ -245,13 +164,9 @@ public class Stages16to20Tests : GameTest
 		Assert.True(Find("HintMemoFall").animation.isPlaying);
 		s.Tap(Find("ItemHintMemo"));
 		Assert.Equal("st18itemMemo", s.Items.ItemName[0]);
-		SolveTenkey(s, new[] { 4, 2, 8 }, new[] { 4, 2, 9 });
-		CloseZooms(s);
-		s.Tap(Find("BG_ItemBox"));
-		s.Tap(s.ItemBoxClose);
-		Assert.True(s.ItemBoxOpen.activeSelf);
-		s.Tap(Find("ItemLeter"));
-		AssertCleared(s);
+		s.Tap(Find("BG_Tenkey"));
+		WrongThenRight(s, () => Enter(t, 4, 2, 8), () => Enter(t, 4, 2, 9));
+		OpenBoxTakeLetter(s);
 	}
 
 	[Fact]
