@@ -101,12 +101,7 @@ public class EventDelegate
 	MethodInfo Method()
 	{
 		if (target == null || string.IsNullOrEmpty(methodName)) return null;
-		for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			MethodInfo m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
-			if (m != null) return m;
-		}
-		return null;
+		return EngineHost.FindMethod(target.GetType(), methodName, 0);
 	}
 
 	public bool isValid { get { return Method() != null; } }
