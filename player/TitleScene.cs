@@ -1,6 +1,6 @@
 // The Title scene as its scene file holds it: the game's managers, ads, audio and the title screen's widgets, wired before Awake.
-using System.Reflection;
 using UnityEngine;
+using static SceneFile;
 using EscapeGameData;
 
 public static class TitleScene
@@ -24,30 +24,30 @@ public static class TitleScene
 			new GameObject("EscapeGame").AddComponent<EscapeGame>();
 			var ad = new GameObject("AdManager").AddComponent<AdManager>();
 			Set(ad, "setting", Resources.Load<AdSetting>("Data/AdSetting"));
-			var cam = Child<Camera>("AdCamera", ad.transform);
+			var cam = Make<Camera>("AdCamera", ad.transform);
 			cam.gameObject.AddComponent<tk2dCamera>();
 			new GameObject("AudioController").AddComponent<AudioController>();
 
 			s.Manager = new GameObject("TitleManager").AddComponent<TitleManager>();
 			Transform ui = s.Manager.transform;
-			s.Picture = Child<UI2DSprite>("TitlePicture", ui);
-			s.Logo = Child<UI2DSprite>("TitleLogo", ui);
+			s.Picture = Make<UI2DSprite>("TitlePicture", ui);
+			s.Logo = Make<UI2DSprite>("TitleLogo", ui);
 			s.Pictures = Sprites("title", 4);
 			s.Logos = Sprites("logo", 2);
 			s.Logo.sprite2D = s.Logos[0];
 			s.StartBtn = Button("StartBtn", s.Manager, "OnPressStartBtn", ui);
 			s.SelectBtn = Button("SelectBtn", s.Manager, "OnpressSelectBtn", ui);
 			s.EndingBtn = Button("EndingBtn", s.Manager, "OnPressEndingBtn", ui);
-			s.Promo = Child<ActPackage>("ActPackage", ui);
+			s.Promo = Make<ActPackage>("ActPackage", ui);
 			s.CloseBtn = Button("CloseBtn", s.Manager, "OnActPackageClose", s.Promo.transform);
 			s.Promo.gameObject.SetActive(false);
-			s.Fade = Child<UISprite>("Fade", ui);
+			s.Fade = Make<UISprite>("Fade", ui);
 			s.Fade.gameObject.AddComponent<BoxCollider>();
 			s.Fade.color = Color.black;
 
 			Set(s.Manager, "actPackage", s.Promo);
 			Set(s.Manager, "fadesprite", s.Fade);
-			Set(s.Manager, "moreAppBtn", Child<UI2DSprite>("MoreAppBtn", ui));
+			Set(s.Manager, "moreAppBtn", Make<UI2DSprite>("MoreAppBtn", ui));
 			Set(s.Manager, "picture", s.Pictures);
 			Set(s.Manager, "titleSprite", s.Picture);
 			Set(s.Manager, "logoSprite", s.Logos);
@@ -56,30 +56,10 @@ public static class TitleScene
 		return s;
 	}
 
-	static T Child<T>(string name, Transform parent) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		return go.AddComponent<T>();
-	}
-
-	static UIEventTrigger Button(string name, MonoBehaviour target, string method, Transform parent)
-	{
-		var b = Child<UIEventTrigger>(name, parent);
-		b.gameObject.AddComponent<BoxCollider>();
-		b.onClick.Add(new EventDelegate(target, method));
-		return b;
-	}
-
 	static Sprite[] Sprites(string name, int n)
 	{
 		var list = new Sprite[n];
 		for (int i = 0; i < n; i++) list[i] = new Sprite { name = name + i };
 		return list;
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 }

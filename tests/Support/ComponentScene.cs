@@ -12,7 +12,7 @@ public class TenkeyReceiver : GameManager
 
 	public static TenkeyReceiver Make()
 	{
-		var r = GameTest.Make<TenkeyReceiver>("GameManager");
+		var r = SceneFile.Make<TenkeyReceiver>("GameManager");
 		r.enabled = false;
 		return r;
 	}

@@ -1,4 +1,5 @@
 // Test support: each test starts from an empty engine, its own PlayerPrefs folder and Unity's build list.
+global using static SceneFile;
 using System;
 using System.IO;
 using System.Reflection;
@@ -35,17 +36,6 @@ public abstract class GameTest : IDisposable
 		try { Directory.Delete(Application.persistentDataPath, true); } catch (IOException) { }
 	}
 
-	// What a scene file holds: a serialized field set by name (private ones and those of base classes too).
-	public static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
-	}
-
 	public static T Get<T>(object target, string member)
 	{
 		for (Type t = target.GetType(); t != null; t = t.BaseType)
@@ -57,23 +47,6 @@ public abstract class GameTest : IDisposable
 			if (p != null) return (T)p.GetValue(target);
 		}
 		throw new MissingMemberException(target.GetType().Name, member);
-	}
-
-	// A new object holding a component, under an optional parent.
-	public static T Make<T>(string name, Transform parent = null) where T : Component
-	{
-		var go = new GameObject(name);
-		if (parent != null) go.transform.SetParent(parent, false);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
-	// A button as NGUI holds it: a trigger whose onClick calls target.method.
-	public static UIEventTrigger Button(string name, MonoBehaviour target, string method, Transform parent = null)
-	{
-		var trigger = Make<UIEventTrigger>(name, parent);
-		trigger.gameObject.AddComponent<BoxCollider>();
-		trigger.onClick.Add(new EventDelegate(target, method));
-		return trigger;
 	}
 
 	public static void AssertNoErrors()

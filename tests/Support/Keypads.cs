@@ -10,7 +10,7 @@ public static class Keypads
 {
 	public static void SetEnum(object target, string field, int value)
 	{
-		GameTest.Set(target, field, Enum.ToObject(GameTest.Get<object>(target, field).GetType(), value));
+		SceneFile.Set(target, field, Enum.ToObject(GameTest.Get<object>(target, field).GetType(), value));
 	}
 
 	// A tenkey "Tenkey" under parent with one up button per column named by its number and a down button "Down"+n
@@ -18,10 +18,10 @@ public static class Keypads
 	// "Panel"+n per column, and in OK mode an OK button "OkBtn" (SpriteRenderer + TenkeyOkBtn).
 	public static Tenkey Tenkey(Type type, Transform parent, int columns, int limit, bool okButton)
 	{
-		var k = (Tenkey)GameTest.Make<Transform>("Tenkey", parent).gameObject.AddComponent(type);
+		var k = (Tenkey)SceneFile.Make<Transform>("Tenkey", parent).gameObject.AddComponent(type);
 		SetEnum(k, "答え合わせのタイプ", okButton ? 1 : 0);
-		GameTest.Set(k, "ボタンの名前", "Down");
-		GameTest.Set(k, "カウント上限値", limit);
+		SceneFile.Set(k, "ボタンの名前", "Down");
+		SceneFile.Set(k, "カウント上限値", limit);
 		var up = new List<TenkeyBtn>();
 		var down = new List<TenkeyBtn>();
 		var display = new List<tk2dSprite>();
@@ -30,19 +30,19 @@ public static class Keypads
 		{
 			up.Add(Key(k, i.ToString()));
 			down.Add(Key(k, "Down" + i));
-			display.Add(GameTest.Make<tk2dSprite>("Display" + i, k.transform));
-			panel.Add(GameTest.Make<SpriteRenderer>("Panel" + i, k.transform));
+			display.Add(SceneFile.Make<tk2dSprite>("Display" + i, k.transform));
+			panel.Add(SceneFile.Make<SpriteRenderer>("Panel" + i, k.transform));
 		}
-		GameTest.Set(k, "upCountBtn", up);
-		GameTest.Set(k, "downCountBtn", down);
-		GameTest.Set(k, "tenkeyDisplay", display);
-		GameTest.Set(k, "spriteRendererDisplay", panel);
+		SceneFile.Set(k, "upCountBtn", up);
+		SceneFile.Set(k, "downCountBtn", down);
+		SceneFile.Set(k, "tenkeyDisplay", display);
+		SceneFile.Set(k, "spriteRendererDisplay", panel);
 		if (okButton)
 		{
-			var ok = GameTest.Make<SpriteRenderer>("OkBtn", k.transform);
+			var ok = SceneFile.Make<SpriteRenderer>("OkBtn", k.transform);
 			ok.gameObject.AddComponent<BoxCollider>();
-			GameTest.Set(ok.gameObject.AddComponent<TenkeyOkBtn>(), "pearent", k);
-			GameTest.Set(k, "okBtn", ok);
+			SceneFile.Set(ok.gameObject.AddComponent<TenkeyOkBtn>(), "pearent", k);
+			SceneFile.Set(k, "okBtn", ok);
 		}
 		return k;
 	}
@@ -51,21 +51,21 @@ public static class Keypads
 	public static T Tenkey<T>(Transform parent, int limit, bool okButton, params int[] answer) where T : Tenkey
 	{
 		var k = (T)Tenkey(typeof(T), parent, answer.Length, limit, okButton);
-		GameTest.Set(k, "answer", answer.ToList());
+		SceneFile.Set(k, "answer", answer.ToList());
 		return k;
 	}
 
 	// A tenkey T in zoom view "UpTenkey", reached from zoom point "BG_Tenkey" in room (the stage's bgTenkey).
 	public static T ZoomTenkey<T>(StageScene sc, int room, int limit, bool okButton, params int[] answer) where T : Tenkey
 	{
-		GameTest.Set(sc.Manager, "bgTenkey", sc.ZoomPoint(room, "BG_Tenkey"));
+		SceneFile.Set(sc.Manager, "bgTenkey", sc.ZoomPoint(room, "BG_Tenkey"));
 		return Tenkey<T>(sc.ZoomUp("UpTenkey").transform, limit, okButton, answer);
 	}
 
 	static TenkeyBtn Key(Tenkey k, string name)
 	{
-		var b = GameTest.Make<TenkeyBtn>(name, k.transform);
-		GameTest.Set(b, "pearent", k);
+		var b = SceneFile.Make<TenkeyBtn>(name, k.transform);
+		SceneFile.Set(b, "pearent", k);
 		return b;
 	}
 
@@ -90,25 +90,25 @@ public static class Keypads
 	// A pattern pad "PatternTenkey" under parent: buttons "PushBtn0..3" (SpriteRenderer + PushPatternBtn) report their number.
 	public static PatternTenkey PatternPad(Transform parent, params int[] answer)
 	{
-		var p = GameTest.Make<PatternTenkey>("PatternTenkey", parent);
-		GameTest.Set(p, "答え合わせするカウント", answer.Length);
-		GameTest.Set(p, "answer", answer.ToList());
+		var p = SceneFile.Make<PatternTenkey>("PatternTenkey", parent);
+		SceneFile.Set(p, "答え合わせするカウント", answer.Length);
+		SceneFile.Set(p, "answer", answer.ToList());
 		var btns = new List<SpriteRenderer>();
 		for (int i = 0; i < 4; i++)
 		{
-			btns.Add(GameTest.Make<SpriteRenderer>("PushBtn" + i, p.transform));
+			btns.Add(SceneFile.Make<SpriteRenderer>("PushBtn" + i, p.transform));
 			var push = btns[i].gameObject.AddComponent<PushPatternBtn>();
-			GameTest.Set(push, "pearent", p);
-			GameTest.Set(push, "除去したい文字列", "PushBtn");
+			SceneFile.Set(push, "pearent", p);
+			SceneFile.Set(push, "除去したい文字列", "PushBtn");
 		}
-		GameTest.Set(p, "btn", btns);
+		SceneFile.Set(p, "btn", btns);
 		return p;
 	}
 
 	// A pattern pad in zoom view "UpPatternTenkey", reached from zoom point "BG_PatternTenkey" in room 0 (the stage's bgTenkey).
 	public static PatternTenkey ZoomPatternPad(StageScene sc, params int[] answer)
 	{
-		GameTest.Set(sc.Manager, "bgTenkey", sc.ZoomPoint(0, "BG_PatternTenkey"));
+		SceneFile.Set(sc.Manager, "bgTenkey", sc.ZoomPoint(0, "BG_PatternTenkey"));
 		return PatternPad(sc.ZoomUp("UpPatternTenkey").transform, answer);
 	}
 
@@ -136,8 +136,8 @@ public static class Keypads
 	// What the player taps (tapName, with a collider) holding pick-up "Item"+n whose sprite names the item.
 	public static GameObject Pickup(Transform parent, string tapName, int n, string item)
 	{
-		var g = GameTest.Make<BoxCollider>(tapName, parent).gameObject;
-		GameTest.Make<SpriteRenderer>("Item" + n, g.transform).sprite = new Sprite { name = item };
+		var g = SceneFile.Make<BoxCollider>(tapName, parent).gameObject;
+		SceneFile.Make<SpriteRenderer>("Item" + n, g.transform).sprite = new Sprite { name = item };
 		return g;
 	}
 

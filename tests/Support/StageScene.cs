@@ -57,13 +57,12 @@ public class StageScene
 		return s;
 	}
 
-	static T Make<T>(string name, Transform parent) where T : Component { return GameTest.Make<T>(name, parent); }
 	static GameObject Go(string name, Transform parent) { var g = new GameObject(name); if (parent != null) g.transform.SetParent(parent, false); return g; }
 
 	// An NGUI button: widget T + BoxCollider + UIEventTrigger whose onClick calls target.method.
 	static UIEventTrigger Button<T>(string name, MonoBehaviour target, string method, Transform parent) where T : UIWidget
 	{
-		var b = GameTest.Button(name, target, method, parent);
+		var b = SceneFile.Button(name, target, method, parent);
 		b.gameObject.AddComponent<T>();
 		return b;
 	}
@@ -91,15 +90,15 @@ public class StageScene
 		}
 		ZoomParent = Go("ZoomParent", null).transform;
 		ItemZoomParent = Go("ItemZoomParent", null).transform;
-		GameTest.Set(Room, "zoomParent", ZoomParent.gameObject);
-		GameTest.Set(Room, "itemZoomParent", ItemZoomParent.gameObject);
+		SceneFile.Set(Room, "zoomParent", ZoomParent.gameObject);
+		SceneFile.Set(Room, "itemZoomParent", ItemZoomParent.gameObject);
 
 		Character = Make<Character>("Character", UIRoot);
 		Items = Make<ItemManager>("ItemManager", UIRoot);
 		Save = Make<EscapeGameSave>("EscapeGameSave", null);
 		Effect = Make<Effect>("Effect", null);
 		Ads = Make<AdManager>("AdManager", null);
-		GameTest.Set(Ads, "setting", Resources.Load<AdSetting>("Data/AdSetting"));
+		SceneFile.Set(Ads, "setting", Resources.Load<AdSetting>("Data/AdSetting"));
 		Make<Camera>("AdCamera", Ads.transform).gameObject.AddComponent<tk2dCamera>();
 		UI = Make<UIManager>("UIManager", UIRoot);
 		Btn = Make<BtnManager>("BtnManager", UIRoot);
@@ -107,20 +106,20 @@ public class StageScene
 		Player = Make<PlayerAction>("PlayerAction", null);
 
 		// character, words window
-		GameTest.Set(Character, "gameData", Resources.Load<GameData>("Data/GameData"));
-		GameTest.Set(Character, "intervalCharacterDisp", 0.05f);
+		SceneFile.Set(Character, "gameData", Resources.Load<GameData>("Data/GameData"));
+		SceneFile.Set(Character, "intervalCharacterDisp", 0.05f);
 		Shiho = Make<UI2DSprite>("Shiho", UIRoot);
-		GameTest.Set(Character, "shiho", Shiho);
-		GameTest.Set(Character, "face", Make<UISprite>("Face", Shiho.transform));
+		SceneFile.Set(Character, "shiho", Shiho);
+		SceneFile.Set(Character, "face", Make<UISprite>("Face", Shiho.transform));
 		Words = Go("Words", UIRoot);
 		WordsText = Make<UILabel>("WordsText", Words.transform);
-		GameTest.Set(Character, "wordsText", WordsText);
+		SceneFile.Set(Character, "wordsText", WordsText);
 		Character.words = Words;
 		var plates = new UISprite[2];
 		var names = new UILabel[2];
 		for (int i = 0; i < 2; i++) { plates[i] = Make<UISprite>("NamePlate" + i, Words.transform); names[i] = Make<UILabel>("NameLabel" + i, plates[i].transform); }
-		GameTest.Set(Character, "namePlate", plates);
-		GameTest.Set(Character, "nameLabel", names);
+		SceneFile.Set(Character, "namePlate", plates);
+		SceneFile.Set(Character, "nameLabel", names);
 
 		// tool bar with the four item slots
 		ToolBar = Go("ToolBar", UIRoot);
@@ -139,7 +138,7 @@ public class StageScene
 		btn[0] = W<UI2DSprite>(LeftArrow); btn[1] = W<UI2DSprite>(RightArrow); btn[2] = W<UI2DSprite>(ZoomClose); btn[3] = W<UI2DSprite>(ItemClose);
 		Btn.btn = btn;
 		MenuButton = Button<UI2DSprite>("MenuButton", Btn, "OnOpenMenu", ToolBar.transform);
-		GameTest.Set(Btn, "btnMenu", W<UI2DSprite>(MenuButton));
+		SceneFile.Set(Btn, "btnMenu", W<UI2DSprite>(MenuButton));
 		WordsClose = Button<UI2DSprite>("WordsClose", Btn, "OnPressWordsClose", ToolBar.transform);
 		WordsAdvance = Button<UI2DSprite>("WordsAdvance", Character, "AdbanceText", ToolBar.transform);
 		Btn.wordsClose = W<UI2DSprite>(WordsClose);
@@ -152,9 +151,9 @@ public class StageScene
 		Retry = Button<UI2DSprite>("RetryButton", UI, "Retry_Secene", Joint.transform);
 		Home = Button<UI2DSprite>("HomeButton", UI, "GoToHome", Joint.transform);
 		Select = Button<UI2DSprite>("SelectButton", UI, "GoToSelect", Joint.transform);
-		GameTest.Set(Btn, "jointBtns", new[] { Go("JointAdButtons", Joint.transform), Go("JointButtons", Joint.transform) });
-		GameTest.Set(Save, "jointObj", Joint);
-		GameTest.Set(Save, "jointBtns", new[] { W<UI2DSprite>(Next), W<UI2DSprite>(Retry) });
+		SceneFile.Set(Btn, "jointBtns", new[] { Go("JointAdButtons", Joint.transform), Go("JointButtons", Joint.transform) });
+		SceneFile.Set(Save, "jointObj", Joint);
+		SceneFile.Set(Save, "jointBtns", new[] { W<UI2DSprite>(Next), W<UI2DSprite>(Retry) });
 		var clear = new UI2DSprite[2];
 		for (int i = 0; i < 2; i++)
 		{
@@ -163,7 +162,7 @@ public class StageScene
 			clear[i].alpha = 0f;
 			ClearButtons[i].collider.enabled = false;
 		}
-		GameTest.Set(Btn, "clearBtns", clear);
+		SceneFile.Set(Btn, "clearBtns", clear);
 
 		// menu and hint
 		Menu = Go("Menu", UIRoot);
@@ -175,7 +174,7 @@ public class StageScene
 		MenuCollider.AddComponent<BoxCollider>();
 		Hint = Go("Hint", UIRoot);
 		HintView = Make<AdWebViewMenu>("HintView", Hint.transform);
-		GameTest.Set(HintView, "uicamera", uiCam);
+		SceneFile.Set(HintView, "uicamera", uiCam);
 		HintClose = Button<UI2DSprite>("HintClose", UI, "HideHint", Hint.transform);
 		WordsCollider = Button<UISprite>("WordsCollider", Character, "AdbanceText", Words.transform).gameObject;
 		FadeAnime = Make<UISprite>("FadeAnime", UIRoot);
@@ -198,24 +197,24 @@ public class StageScene
 		}
 		ChoosingWindow.gameObject.SetActive(false);
 
-		GameTest.Set(UI, "inActivs", new[] { ToolBar, Joint, Menu, MenuCollider, WordsCollider, FadeAnime.gameObject, UIDefence.gameObject, ItemMemory, Hint });
+		SceneFile.Set(UI, "inActivs", new[] { ToolBar, Joint, Menu, MenuCollider, WordsCollider, FadeAnime.gameObject, UIDefence.gameObject, ItemMemory, Hint });
 		UI.defenceCollier = Defence;
 		UI.uIDefenceCollider = UIDefence;
 		UI.fadeAnime = FadeAnime;
-		GameTest.Set(UI, "hintView", HintView);
-		GameTest.Set(UI, "locationLabel", Location);
-		GameTest.Set(UI, "choosingWindow", ChoosingWindow);
-		GameTest.Set(UI, "chooseBtn", ChooseSprites);
-		GameTest.Set(UI, "chooseLabel", labels);
-		GameTest.Set(UI, "menuStageNo", new[] { Make<UISprite>("MenuStageNo0", Menu.transform), Make<UISprite>("MenuStageNo1", Menu.transform) });
-		GameTest.Set(UI, "jointStageNo", new[] { Make<UISprite>("JointStageNo0", Joint.transform), Make<UISprite>("JointStageNo1", Joint.transform) });
+		SceneFile.Set(UI, "hintView", HintView);
+		SceneFile.Set(UI, "locationLabel", Location);
+		SceneFile.Set(UI, "choosingWindow", ChoosingWindow);
+		SceneFile.Set(UI, "chooseBtn", ChooseSprites);
+		SceneFile.Set(UI, "chooseLabel", labels);
+		SceneFile.Set(UI, "menuStageNo", new[] { Make<UISprite>("MenuStageNo0", Menu.transform), Make<UISprite>("MenuStageNo1", Menu.transform) });
+		SceneFile.Set(UI, "jointStageNo", new[] { Make<UISprite>("JointStageNo0", Joint.transform), Make<UISprite>("JointStageNo1", Joint.transform) });
 		InputWindow = Go("UIInput", UIRoot);
 		TextInput = Make<UIInput>("PlayerInput", InputWindow.transform);
 		TextInput.gameObject.AddComponent<BoxCollider>();
 		InputOk = Button<UI2DSprite>("InputOkBtn", UI, "AnswerCheckWord", InputWindow.transform);
-		GameTest.Set(UI, "uiInput", InputWindow);
-		GameTest.Set(UI, "playerInput", TextInput);
-		GameTest.Set(UI, "inputOkBtn", W<UI2DSprite>(InputOk));
+		SceneFile.Set(UI, "uiInput", InputWindow);
+		SceneFile.Set(UI, "playerInput", TextInput);
+		SceneFile.Set(UI, "inputOkBtn", W<UI2DSprite>(InputOk));
 		InputWindow.SetActive(false);
 		Fill(UI, 2);
 		// BtnManager : UIManager holds its own copies of UIManager's serialized fields (GAPS 11.16): the same objects
@@ -225,20 +224,20 @@ public class StageScene
 		// effects, the generic item box of GameManager (in zoom "UpItemBox"), player input
 		Heart = Go("HeartEffect", UIRoot);
 		Heart.AddComponent<Animation>();
-		GameTest.Set(Effect, "hearteffet", new System.Collections.Generic.List<GameObject> { Heart });
+		SceneFile.Set(Effect, "hearteffet", new System.Collections.Generic.List<GameObject> { Heart });
 		var gnaw = Go("GnawEffect", UIRoot);
 		gnaw.AddComponent<Animation>();
-		GameTest.Set(Effect, "gnawEffect", gnaw);
+		SceneFile.Set(Effect, "gnawEffect", gnaw);
 		UpItemBox = ZoomUp("UpItemBox");
 		ItemBoxClose = Go("ItemBoxClose", UpItemBox.transform);
 		ItemBoxClose.AddComponent<BoxCollider>();
 		ItemBoxOpen = Go("ItemBoxOpen", UpItemBox.transform);
 		ItemBoxOpen.AddComponent<BoxCollider>();
 		ItemBoxOpen.SetActive(false);
-		GameTest.Set(Manager, "itemBox", new[] { ItemBoxClose, ItemBoxOpen });
-		GameTest.Set(Player, "tk2dCamera", MainCamera.GetComponent<tk2dCamera>());
-		GameTest.Set(Player, "bgCamera", bg);
-		GameTest.Set(Player, "uiCamera", uiCam);
+		SceneFile.Set(Manager, "itemBox", new[] { ItemBoxClose, ItemBoxOpen });
+		SceneFile.Set(Player, "tk2dCamera", MainCamera.GetComponent<tk2dCamera>());
+		SceneFile.Set(Player, "bgCamera", bg);
+		SceneFile.Set(Player, "uiCamera", uiCam);
 		Player.p_スワイプを使うか = PlayerAction.isUseSwipe.使用しない;
 		Player.p_加速度は必要か = PlayerAction.isUseAccelerate.取得しない;
 
