@@ -68,6 +68,7 @@ public class Room : Singleton<Room> {
 
     void RoomInit() {
         RoomNo = 0;
+        GimmicUpName = GimmicItemUpName = string.Empty;
         GetRoomObject();
         GetZoomObject();
         GetItemZoomObject();

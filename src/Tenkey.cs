@@ -113,7 +113,7 @@ public class Tenkey : MonoBehaviour
 
 	protected virtual void DownCount()
 	{
-		count[TouchedNo] = (count[TouchedNo] == 0) ? (カウント上限値 - 1) : count[TouchedNo] - 1;
+		count[TouchedNo] = (count[TouchedNo] == 0) ? カウント上限値 : count[TouchedNo] - 1;
 
 		DisplayChange ();
 	}

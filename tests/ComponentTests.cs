@@ -76,10 +76,11 @@ public class ComponentTests : GameTest
 		Up(k, 1, 4);
 		Assert.Same(sprites[0], Panel(k, 1));
 		Down(k, 0);
-		Assert.Same(sprites[2], Panel(k, 0));
+		Assert.Same(sprites[3], Panel(k, 0));
+		Down(k, 0);
 		Up(k, 1);
 		Assert.Same(sprites[1], Panel(k, 1));
-		Assert.Equal(new[] { false, false, false, false, false, true }, gm.Got);
+		Assert.Equal(new[] { false, false, false, false, false, false, true }, gm.Got);
 		AssertRightThenKeysOff(k, gm);
 	}
 

@@ -183,13 +183,6 @@ public class SceneFlowTests : GameTest
 		AssertNoErrors();
 	}
 
-	static void AssertClearLog(string stage)
-	{
-		Func<bool> logged = () => { lock (LogServer.Received) return LogServer.Received.Any(p => p.Path == "/log.php" && p.Form.GetValueOrDefault("clearstage") == stage); };
-		for (int i = 0; i < 500 && !logged(); i++) System.Threading.Thread.Sleep(10);
-		Assert.True(logged());
-	}
-
 	[Fact]
 	public void BadEndThenTrueEnd_SwapTheirFlagsFadeAndPostTheClearLog()
 	{

@@ -144,9 +144,10 @@ public class StageMechanicsTests : GameTest
 		Assert.Equal("アイテムBOX_on", s.OwnItemBoxes[0].spriteName);
 		s.Press(s.ItemBoxes[0]);
 		Assert.True(StageScene.IsUp(keyView));
+		Assert.Equal("アイテムBOX_on", s.OwnItemBoxes[0].spriteName);
 		Assert.Equal(Common(s, 17), Read(s));
 		Assert.True(On(s.ItemClose));
-		s.Press(s.ItemClose);
+		s.Press(s.ItemBoxes[0]);
 		Assert.False(StageScene.IsUp(keyView) || On(s.ItemClose));
 		Assert.Equal("アイテムBOX_off", s.OwnItemBoxes[0].spriteName);
 
@@ -256,16 +257,12 @@ public class StageMechanicsTests : GameTest
 	public void PopupClearSavesPostsTheLogAndShowsTheJoint()
 	{
 		LogServer.Start();
-		int before = LogServer.Received.Count;
 		var s = ClearStage1();
 		Assert.Equal("itemLeter", s.Items.ItemName[0]);
 		Assert.Equal("Clear", PlayerPrefs.GetString("ClearStage1", ""));
 		Assert.True(s.Joint.activeSelf);
-		Assert.True(LogServer.WaitFor(before + 1));
+		AssertClearLog("1");
 		EngineHost.RunFrames(3);
-		var post = LogServer.Received[before];
-		Assert.EndsWith("log.php", post.Path);
-		Assert.Equal("1", post.Form["clearstage"]);
 		AssertNoErrors();
 	}
 

@@ -49,15 +49,4 @@ public static class LogServer
 			c.Response.Close(System.Text.Encoding.UTF8.GetBytes("OK"), false);
 		}
 	}
-
-	// Waits (real time) until at least count posts arrived.
-	public static bool WaitFor(int count, int timeoutMs = 5000)
-	{
-		for (int t = 0; t < timeoutMs; t += 10)
-		{
-			lock (Received) if (Received.Count >= count) return true;
-			Thread.Sleep(10);
-		}
-		return false;
-	}
 }

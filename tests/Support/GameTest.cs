@@ -1,6 +1,7 @@
 // Test support: each test starts from an empty engine, its own PlayerPrefs folder and Unity's build list.
 global using static SceneFile;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -47,6 +48,14 @@ public abstract class GameTest : IDisposable
 			if (p != null) return (T)p.GetValue(target);
 		}
 		throw new MissingMemberException(target.GetType().Name, member);
+	}
+
+	// Waits (real time) until the log server holds the clear log of that stage, whatever other posts arrive around it.
+	public static void AssertClearLog(string stage)
+	{
+		Func<bool> logged = () => { lock (LogServer.Received) return LogServer.Received.Exists(p => p.Path == "/log.php" && p.Form.GetValueOrDefault("clearstage") == stage); };
+		for (int i = 0; i < 500 && !logged(); i++) System.Threading.Thread.Sleep(10);
+		Xunit.Assert.True(logged());
 	}
 
 	public static void AssertNoErrors()

@@ -1,5 +1,5 @@
 // Test support: one stage scene "stN" as Unity holds it — the real managers, created in script-execution order,
-// with their serialized fields wired — plus the player's moves (taps, button presses) on it. See /work/notes/STAGESCENE.md.
+// with their serialized fields wired — plus the player's moves (taps, button presses) on it.
 using System;
 using System.Collections;
 using System.Reflection;
