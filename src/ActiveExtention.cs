@@ -615,7 +615,10 @@ public static class ActiveExtention
             _this.collider.enabled = false;
         }
 
-       
+        if (_this.collider2D != null)
+        {
+            _this.collider2D.enabled = false;
+        }
 	}
 
     public static void InVailCollider(this UISprite _this)
@@ -903,12 +906,12 @@ public static class ColorExtention
         _this.color = new Color(_this.color.r, _this.color.g, _this.color.b, arg_alpha);
     }
 
-    public static void SetColor(this Color _this, Color arg_color)
+    public static void SetColor(this ref Color _this, Color arg_color)
     {
         _this = arg_color;
     }
 
-    public static void SetColor(this Color _this, float arg_alpha)
+    public static void SetColor(this ref Color _this, float arg_alpha)
     {
         _this = new Color(_this.r, _this.g, _this.b, arg_alpha);
     }

@@ -465,7 +465,7 @@ public class BtnManager : UIManager
             isEnableMenu = _disp;
 
             //レクタングル広告を表示する
-            if ( AdManager.IsAd )
+            if ( AdManager.IsAd && Singleton<AdManager>.Instance != null )
             {
                 Singleton<AdManager>.Instance.RectangleShow("レクタングル");
 
@@ -493,7 +493,7 @@ public class BtnManager : UIManager
             isEnableMenu = _disp;
 
             //レクタングル広告を消す
-            if (AdManager.IsAd)
+            if (AdManager.IsAd && Singleton<AdManager>.Instance != null)
             {
                 Singleton<AdManager>.Instance.RectangleHide("レクタングル");
 

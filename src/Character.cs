@@ -371,7 +371,7 @@ public class Character : MonoBehaviour
 		if ( this.isInterValMode == true )
 		{
 		    var isOutText = ( _text == string.Empty | CharaSerif == string.Empty );
-            if(isOutText) return;
+            if(isOutText) { CharLength = 0; return; }
 
         	CharLength = CharaSerif.Length;
 	    	InitTextTimeAndCount();

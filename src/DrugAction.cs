@@ -16,7 +16,7 @@ public class DrugAction : MonoBehaviour {
 		screenPoint = Camera.main.WorldToScreenPoint(transform.localPosition);
 		float posX = Input.mousePosition.x;
 		float posY = Input.mousePosition.y;
-		offset = transform.localPosition - Camera.main.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, screenPoint.z));
+		offset = transform.localPosition - Camera.main.ScreenToWorldPoint(new Vector3(posX, posY, screenPoint.z));
 	}
 
 	void OnMouseDrag() { 

@@ -16,12 +16,12 @@ public class EscapeGameMethod : Singleton<EscapeGameMethod> {
 	}
 
 	/// <summary>
-	/// Checks the player's answer against the stored answer.
+	/// Checks the player's answer against the given answer.
 	/// </summary>
 	/// <param name="answer">Answer.</param>
 	/// <param name="playerAnswer">Player answer.</param>
 	public static bool AnswerChecker(object[] answer, params object[] playerAnswer){
-		if(playerAnswer.SequenceEqual(_answer)){
+		if(playerAnswer.SequenceEqual(answer)){
 			return true;
 		}
 		return false;

@@ -56,7 +56,7 @@ public class EscapeGameSave : MonoBehaviour {
 			Singleton<AdManager>.Instance.BannerHide("下段バナー");
 			Singleton<AdManager>.Instance.BannerHide("下段Up中バナー");
 		}
-		if(Singleton<AdManager>.Instance.RectangleType == AdType.AdRectangleType.WebView){
+		if(!Singleton<AdManager>.Instance.IsNull() && Singleton<AdManager>.Instance.RectangleType == AdType.AdRectangleType.WebView){
 			yield return new WaitForSeconds(waitTimeVisibleJoint);
 		}else yield return null;
 		jointObj.SetActive(true);

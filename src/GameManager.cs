@@ -470,6 +470,7 @@ public class GameManager : Singleton<GameManager>
 			EscapeGameSave.LoverySave();
 		}else{
 			LoadInsertBadReaction(nowStageNo);
+			commonIterator = null;
 		}
 		if(!commonIterator.IsNull()) StartCoroutine(commonIterator);
 		else converSation();

@@ -391,7 +391,7 @@ public class ItemManager : MonoBehaviour {
         for (int i = 0; i < ownItem.Length; i++) {
             if (ownItem[i].isRenderer()) {
                 itemEmpty++;
-            }
+            } else break;
         }
 
     }

@@ -273,7 +273,7 @@ public class Room : Singleton<Room> {
     void RegisterGimmicUp(string _name) {
         gimmicUpCount++;
         if (gimmicUpCount >= 4) {
-            return;
+            System.Array.Resize(ref registerGimmicUpName, gimmicUpCount + 1);
         }
 
         registerGimmicUpName[gimmicUpCount] = _name;

@@ -25,7 +25,6 @@ public class SeceneChange : MonoBehaviour
         #endregion
 
         Debug.Log( "お前のクリアしたステージ数は" +  ClearStage );
-        ClearStage = 2;
         Debug.Log( "お前のクリアしたステージ数は" +  ClearStage );
 
         #region セレクト面ならゲームオブジェクトか非表示かを判定する処理
@@ -78,7 +77,7 @@ public class SeceneChange : MonoBehaviour
         Singleton<SoundManager>.Instance.PlaySE("Btn");
         Screenchenge = true;
         yield return new WaitForSeconds(0.3f);
-        Application.LoadLevel("stselect");
+        Application.LoadLevel("StageSelect");
     }
 
     #endregion

@@ -135,6 +135,7 @@ public class Stage20 : GameManager
         {
             //unheart
             LoadInsertBadReaction(stageNo);
+            commonIterator = null;
         }
 
         if (!commonIterator.IsNull())

@@ -17,13 +17,13 @@ public static class TransformExtention
     }
 
     //x座標を設定する
-    public static void SetX( this Vector3 _this, float x )
+    public static void SetX( this ref Vector3 _this, float x )
     {
         _this = new Vector3(x, _this.y, _this.z);
     }
 
     //y座標を設定する
-    public static void SetY( this Vector3 _this, float y )
+    public static void SetY( this ref Vector3 _this, float y )
     {
         _this = new Vector3( _this.x, y, _this.z);
     }

@@ -130,13 +130,13 @@ public partial class UIManager : MonoBehaviour
             {
                 hint.SetActive(true);
             }
-            AdManager.Instance.BannerShow("レクタングル");
+            if (AdManager.Instance != null) AdManager.Instance.BannerShow("レクタングル");
             hintView.SetVisibilityOn();
             isViewHint = IconView;
         }
         else
         {
-            AdManager.Instance.BannerHide("レクタングル");
+            if (AdManager.Instance != null) AdManager.Instance.BannerHide("レクタングル");
             hintView.SetVisibilityOff();
             isViewHint = IconView;
             if (hint.activeSelf)

@@ -349,7 +349,7 @@ public class ComponentTests : GameTest
 	}
 
 	[Fact]
-	public void Legacy_scene_change_shows_the_clear_marks_up_to_its_count_on_stage_select()
+	public void Legacy_scene_change_shows_the_saved_clear_marks_and_its_select_button_loads_stage_select()
 	{
 		EngineHost.Reset("StageSelect");
 		PlayerPrefs.SetInt("ClearStage", 5);
@@ -360,17 +360,51 @@ public class ComponentTests : GameTest
 			Make<SeceneChange>("SeceneChange");
 		});
 		EngineHost.RunFrames(1);
-		// Start reads the saved count, then holds 2 (a fixed value the legacy code sets after reading)
-		Assert.Equal(new[] { true, true, false, false, false, false, false, false, false, false }, marks.Select(m => m.enabled));
+		Assert.Equal(Enumerable.Range(0, 10).Select(i => i < 5), marks.Select(m => m.enabled));
 		AssertNoErrors();
+
+		// from a stage, the select button loads the stage select scene
+		EngineHost.Reset("st3");
+		Sounds();
+		SeceneChange change = null;
+		EngineHost.Build(() => { Make<tk2dSprite>("FadeAnime"); change = Make<SeceneChange>("SeceneChange"); });
+		change.StartCoroutine("Select");
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal("StageSelect", Application.loadedLevelName);
 	}
 
 	[Fact]
-	public void Answer_checker_compares_the_player_answer_with_the_stored_answer()
+	public void Answer_checker_compares_the_player_answer_with_the_given_answer()
 	{
-		Make<EscapeGameMethod>("EscapeGameMethod").answer = new object[] { 3, "a" };
-		Assert.True(EscapeGameMethod.AnswerChecker(null, 3, "a"));
-		Assert.False(EscapeGameMethod.AnswerChecker(null, 3, "b"));
-		Assert.False(EscapeGameMethod.AnswerChecker(null, 3));
+		Make<EscapeGameMethod>("EscapeGameMethod").answer = new object[] { 1 };
+		var answer = new object[] { 3, "a" };
+		Assert.True(EscapeGameMethod.AnswerChecker(answer, 3, "a"));
+		Assert.False(EscapeGameMethod.AnswerChecker(answer, 3, "b"));
+		Assert.False(EscapeGameMethod.AnswerChecker(answer, 3));
+	}
+
+	[Fact]
+	public void Vector_and_color_setters_change_the_callers_value()
+	{
+		var v = new Vector3(1f, 2f, 3f);
+		v.SetX(5f);
+		v.SetY(6f);
+		Assert.Equal(new Vector3(5f, 6f, 3f), v);
+		var c = new Color(0.1f, 0.2f, 0.3f, 1f);
+		c.SetColor(0.5f);
+		Assert.Equal(new Color(0.1f, 0.2f, 0.3f, 0.5f), c);
+		c.SetColor(Color.white);
+		Assert.Equal(Color.white, c);
+	}
+
+	[Fact]
+	public void Disabling_a_tk2d_sprite_turns_off_its_2d_collider_and_items_are_found_by_name()
+	{
+		var sprite = Make<tk2dSprite>("Sprite");
+		var hit = sprite.gameObject.AddComponent<BoxCollider2D>();
+		sprite.InVailCollider();
+		Assert.False(hit.enabled);
+		var items = new List<GameObject> { new GameObject("itemKey"), new GameObject("itemLeter") };
+		Assert.Same(items[1], EscapeGame.GetContainItem(items, "itemLeter"));
 	}
 }

@@ -29,6 +29,12 @@ public class StageMechanicsTests : GameTest
 		s.AdvanceToChoice();
 		Assert.Equal(talk[23].Serif, Read(s));
 		Assert.Equal(D(s).ChooseWord[0].Text, new[] { s.ChooseButtons[0], s.ChooseButtons[1] }.Select(b => b.GetComponentInChildren<UILabel>().text));
+		// an empty line set while a line is still being written stays empty
+		s.Character.SetText(talk[1].Serif);
+		EngineHost.RunFrames(2);
+		s.Character.SetText(string.Empty);
+		EngineHost.RunFrames(2);
+		Assert.Equal("", s.WordsText.text);
 		AssertNoErrors();
 	}
 
@@ -99,6 +105,10 @@ public class StageMechanicsTests : GameTest
 			bgBox = sc.ZoomPoint(0, "BG_ItemBox");
 			shelf = sc.ZoomUp("UpShelf");
 			bgShelf = Make<ZoomPoint>("BG_Shelf", sc.UpItemBox.transform);
+			for (int n = 1; n <= 3; n++) Make<ZoomPoint>("BG_Deep" + n, (n == 1 ? shelf : sc.ZoomUp("UpDeep" + (n - 1))).transform);
+			sc.ZoomUp("UpDeep3");
+			sc.Item(0, 1, "itemKey");
+			sc.ItemUp("itemKey");
 		});
 		s.PlayOpeningTalk(true);
 		Vector3 home = s.UpItemBox.transform.localPosition;
@@ -114,6 +124,22 @@ public class StageMechanicsTests : GameTest
 		Assert.True(StageScene.IsUp(s.UpItemBox));
 		Assert.False(StageScene.IsUp(shelf));
 		Assert.True(On(s.ZoomClose));
+		Read(s);
+		// five stacked zooms, an item zoom closed on the fifth, then each close returns one level
+		s.Items.ItemGet(1);
+		s.Tap(bgShelf.gameObject);
+		for (int n = 1; n <= 3; n++) s.Tap(EngineHost.FindAny("BG_Deep" + n));
+		s.Press(s.ItemBoxes[0]);
+		s.Press(s.ItemBoxes[0]);
+		s.Press(s.ItemClose);
+		Assert.True(StageScene.IsUp(EngineHost.FindAny("UpDeep3")));
+		for (int n = 3; n >= 1; n--)
+		{
+			s.Press(s.ZoomClose);
+			Assert.True(StageScene.IsUp(n == 1 ? shelf : EngineHost.FindAny("UpDeep" + (n - 1))));
+		}
+		s.Press(s.ZoomClose);
+		Assert.True(StageScene.IsUp(s.UpItemBox));
 		Read(s);
 		s.Press(s.ZoomClose);
 		Assert.Equal(home, s.UpItemBox.transform.localPosition);
@@ -178,6 +204,13 @@ public class StageMechanicsTests : GameTest
 		s.Items.ItemGet(6);
 		Assert.Equal("item6", s.Items.ItemName[1]);
 		Assert.True(s.OwnItems[1].enabled);
+		// with two slots freed, both new items take the first free slot at the slot's size
+		s.Items.UseItemViewDisable("item1");
+		s.Items.UseItemViewDisable("item3");
+		s.Items.ItemGet(5);
+		s.Items.ItemGet(1);
+		Assert.Equal(new[] { "item5", "item6", "item1", "item4" }, s.Items.ItemName);
+		Assert.Equal(s.OwnItems[0].width, s.OwnItems[2].width);
 		AssertNoErrors();
 	}
 
@@ -240,6 +273,25 @@ public class StageMechanicsTests : GameTest
 		Assert.True(s.Hint.activeSelf && web.Visibility);
 		s.Press(s.HintClose);
 		Assert.False(s.Hint.activeSelf || web.Visibility);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void WithoutAnAdManagerTheTalkMenuHintAndClearStillWork()
+	{
+		GameObject letter = null;
+		var s = StageScene.Start(1, sc => { Object.Destroy(sc.Ads.gameObject); letter = sc.RoomObject(0, "ItemLeter"); sc.Item(0, 0, "itemLeter"); });
+		s.PlayOpeningTalk(true);
+		s.Press(s.MenuButton);
+		s.Press(s.HintButton);
+		Assert.True(s.Hint.activeSelf && s.UI.isViewHint);
+		s.Press(s.HintClose);
+		Assert.False(s.Hint.activeSelf || s.UI.isViewHint);
+		s.Press(s.MenuClose);
+		EngineHost.RunSeconds(0.3f);
+		s.Tap(letter);
+		EngineHost.RunFrames(2);
+		Assert.True(s.Joint.activeSelf);
 		AssertNoErrors();
 	}
 

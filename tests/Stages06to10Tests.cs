@@ -179,6 +179,7 @@ public class Stages06to10Tests : GameTest
 		ItemZoomPoint memo = null, bg = null;
 		GameObject cork = null, door = null;
 		var push = new SpriteRenderer[4];
+		var lit = new SpriteRenderer[4];
 		var bottles = new SpriteRenderer[2];
 		s = StageScene.Start(9, x =>
 		{
@@ -195,7 +196,7 @@ public class Stages06to10Tests : GameTest
 			Make<SpriteRenderer>("Item1", view).sprite = new Sprite { name = "st9itemMemo" };
 			pattern = x.ZoomPoint(1, "BG_PatternTenkey");
 			var pad = x.ZoomUp("UpPatternTenkey").transform;
-			for (int i = 0; i < 4; i++) push[i] = Sprite(Make<BoxCollider>("PushBtn" + i, pad).gameObject, true);
+			for (int i = 0; i < 4; i++) { push[i] = Sprite(Make<BoxCollider>("PushBtn" + i, pad).gameObject, true); lit[i] = Sprite(Make<Transform>("Effet" + i, pad).gameObject, false); }
 			door = x.RoomObject(2, "WashStandDoor");
 			Sprite(door, false);
 			door.collider.enabled = false;
@@ -203,6 +204,7 @@ public class Stages06to10Tests : GameTest
 			Set(x.Manager, "bgTenkey", pattern);
 			Set(x.Manager, "bgMemo", memo);
 			Set(x.Manager, "pushBtn", push);
+			Set(x.Manager, "effetBtn", lit);
 			Set(x.Manager, "bgBottle", bottles);
 			Set(x.Manager, "washStandDoor", door.GetComponent<SpriteRenderer>());
 			Set(x.Manager, "answer", new[] { 3, 1, 0, 2 });
@@ -223,11 +225,14 @@ public class Stages06to10Tests : GameTest
 		Says("共通 短文25");
 		foreach (int i in new[] { 3, 1, 2, 0 }) s.Tap(push[i].gameObject);
 		Says("違うみたいだ...。");
+		EngineHost.RunSeconds(1f);
+		Assert.Equal("共通 短文25", s.WordsText.text);
 		s.Tap(door);
 		Assert.False(door.GetComponent<SpriteRenderer>().enabled);
 		EngineHost.RunSeconds(0.6f);
 		foreach (int i in new[] { 3, 1, 0, 2 }) s.Tap(push[i].gameObject);
 		Says("共通 短文18");
+		Assert.True(lit.All(b => !b.enabled));
 		Assert.True(push.All(b => !b.collider.enabled) && !pattern.collider.enabled);
 		s.Press(s.ZoomClose);
 		s.Tap(door);

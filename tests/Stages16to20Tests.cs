@@ -230,7 +230,8 @@ public class Stages16to20Tests : GameTest
 			s.AdvanceToChoice();
 			Assert.Equal("st20-2 選択肢" + second, s.ChooseButtons[second].GetComponentInChildren<UILabel>().text);
 			s.Press(s.ChooseButtons[second]);
-			EngineHost.RunSeconds(1.6f);
+			EngineHost.RunSeconds(3f);
+			Assert.StartsWith(second == 0 ? "st20-2 True" : "st20-2 Bad", s.WordsText.text);
 		}
 		TalkUntilLoad(s);
 		Assert.Equal(end, EngineHost.LastLoadRequest);

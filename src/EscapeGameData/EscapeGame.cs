@@ -185,7 +185,7 @@ namespace EscapeGameData
         public static GameObject GetContainItem(List<GameObject> item, string _name)
         {
             for (int a = 0; a < item.Count; a++) {
-                if (item[a].ToString() == _name) {
+                if (item[a].name == _name) {
                     return item[a];
                 }
             }
@@ -205,6 +205,7 @@ namespace EscapeGameData
         /// </summary>
         public static void ZoomUpAdSetting()
         {
+            if (AdManager.Instance == null) return;
             AdManager.Instance.BannerHide("下段バナー");
             AdManager.Instance.BannerShow("下段Up中バナー");
         }
@@ -212,6 +213,7 @@ namespace EscapeGameData
         /// <summary>広告切り替え</summary>
         public static void ZoomOutAdSetting()
         {
+            if (AdManager.Instance == null) return;
             AdManager.Instance.BannerShow("下段バナー");
             AdManager.Instance.BannerHide("下段Up中バナー");
         }
