@@ -1,4 +1,4 @@
-// Issue 11: the remaining components, each through the real component in a small scene (issue 5: tenkey column wrap).
+// The remaining components, each through the real component in a small scene (with the tenkey column wrap).
 using System;
 using System.Collections.Generic;
 using System.Linq;

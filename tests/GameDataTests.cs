@@ -1,4 +1,4 @@
-// Issue 7: every stage's opening talk loads from the dialogue data and runs from its first line to its choice window.
+// Every stage's opening talk loads from the dialogue data and runs from its first line to its choice window.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 9: the shared mechanics every stage rests on, played in a stage scene (StageScene) by taps and frames.
+// The shared mechanics every stage rests on, played in a stage scene (StageScene) by taps and frames.
 using System.Linq;
 using GameTextData;
 using UnityEngine;

@@ -217,7 +217,7 @@ public class StageScene
 		SceneFile.Set(UI, "inputOkBtn", W<UI2DSprite>(InputOk));
 		InputWindow.SetActive(false);
 		Fill(UI, 2);
-		// BtnManager : UIManager holds its own copies of UIManager's serialized fields (GAPS 11.16): the same objects
+		// BtnManager : UIManager holds its own copies of UIManager's serialized fields: the same objects
 		foreach (FieldInfo u in typeof(UIManager).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			if (Serialized(u)) u.SetValue(Btn, u.GetValue(UI));
 
