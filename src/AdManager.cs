@@ -876,15 +876,11 @@ public class AdManager :  Singleton<AdManager>
     public void OnClickInterstitialAd(object sender, NendAdInterstitialClickEventArgs args)
     {
         Debug.Log("広告のクリックイベントを受け取りました。");
-
-        NendAdInterstitialClickType click = args.ClickType;
     }
 
     public void OnShowInterstitialAd(object sender, NendAdInterstitialShowEventArgs args)
     {
         Debug.Log("広告の表示イベントを受け取りました。");
-
-        NendAdInterstitialShowResult showResult = args.ShowResult;
     }
     #endregion
 

@@ -38,7 +38,7 @@ public class AdWebViewMenu : MonoBehaviour {
 		stageNumber = int.Parse(MyAction.GetSceneName().Replace("st", string.Empty));
 
 		float max_height = Screen.height;
-		float my_height = (uicamera).camera.WorldToScreenPoint(transform.position).y;
+		float my_height = uicamera.camera.WorldToScreenPoint(transform.position).y;
 		marginTop = Mathf.CeilToInt(max_height - my_height);
 
 		HintInit(stageNumber);

@@ -65,8 +65,7 @@ public class Ending : MonoBehaviour {
     {
 
         PlayerPrefs.SetString("ReviewFin", "Fin");
-        var url = PlayerPrefs.GetString("reviewurl");
-        Application.OpenURL(url);
+        Application.OpenURL(PlayerPrefs.GetString("reviewurl"));
         AudioController.Play("タイトル_メニュー_ジョイント_セレクト_リザルト_ボタン");
 
     }

@@ -19,8 +19,7 @@ public class ResultManager : MonoBehaviour
     {
         AudioController.Play("UIボタン系");
         PlayerPrefs.SetString("ReviewFin", "Fin");
-        string url = PlayerPrefs.GetString("reviewurl");
-        Application.OpenURL(url);
+        Application.OpenURL(PlayerPrefs.GetString("reviewurl"));
     }
 
     public void OnpressSelectBtn()

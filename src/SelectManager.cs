@@ -135,8 +135,6 @@ public class SelectManager : Singleton<SelectManager>
     {
         int no = 0;
         string suffix = string.Empty;
-        string spriteNo = string.Empty;
-        string name = string.Empty;
 
 
         for (int i = 0; i < oneNo.Count; i++)
@@ -182,10 +180,9 @@ public class SelectManager : Singleton<SelectManager>
     public void GoToHome()
     {
         if (isMoveScene) return;
-        string nextSecene = "Title";
         StartCoroutine(MyEffect.AlphaFade(fadeSprite, 0.8f, 255, () =>
         {
-            Application.LoadLevel(nextSecene);
+            Application.LoadLevel("Title");
         }));
         AudioController.Play("タイトル_メニュー_ジョイント_セレクト_リザルト_ボタン");
         isMoveScene = true;
@@ -199,7 +196,6 @@ public class SelectManager : Singleton<SelectManager>
         string haertName = "HeartMark";
         string oneNoName = "oneNo";
         string twoNoName = "twoNo";
-        string save = string.Empty;
 
         for (int i = 0; i < 20; i++)
         {

@@ -50,7 +50,7 @@ public class SoundManager : Singleton<SoundManager>
 		else foreach (BGM bgm in bgm_list) if (bgm_source.clip == bgm.Clip) { bgm_source.volume = bgm.volume; break; }
 		if (se_mute)
 		{
-			foreach (AudioSource Se in se_source) Se.volume = 0;
+			foreach (AudioSource SeSource in se_source) SeSource.volume = 0;
 		}
 		else foreach (SE Se in se_list) foreach (AudioSource SeSource in se_source) if (SeSource.clip == Se.Clip) SeSource.volume = Se.volume;
 	}

@@ -71,28 +71,28 @@ public class TitleManager : MonoBehaviour
 		// Priority is the bad-end flag, then the two true-end flags, then a random pick.
 		// Random.Range(0, 2) with ints excludes 2, so the pick is 0 or 1, and picture needs at
 		// least four entries.
-		int createID = 0;
+		int pictureIndex = 0;
 		if(isFromToBadEnd)
 		{
-			createID = 3;
+			pictureIndex = 3;
 		}
 		else if(isFromToTrueEnd)
 		{
-			createID = 2;
+			pictureIndex = 2;
 		}
 		else if(isTrueEnd)
 		{
-			createID = 2;
+			pictureIndex = 2;
 		}
 		else
 		{
-			createID = Random.Range(0, 2);
+			pictureIndex = Random.Range(0, 2);
 		}
-		titleSprite.sprite2D = picture[createID];
+		titleSprite.sprite2D = picture[pictureIndex];
 
 		// Only index 2 switches the logo to logoSprite[1], so a bad-end visit keeps the default
 		// logo.
-		if(createID == 2) SetTrueTitleLogo();
+		if(pictureIndex == 2) SetTrueTitleLogo();
 	}
 
 	private void SetTrueTitleLogo()
