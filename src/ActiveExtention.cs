@@ -787,23 +787,17 @@ public static class ColorExtention
 	
 	public static void SetColor(this SpriteRenderer _this, int _r, int _g, int _b)
     {
-		Color color = new Color(_r/255.0f, _g/255.0f, _b/255.0f);
-		        
-        _this.color = color;   
+        _this.color = new Color(_r/255.0f, _g/255.0f, _b/255.0f);
     }
 	
 	public static void SetColor(this tk2dSprite _this, int _r, int _g, int _b)
     {
-		Color color = new Color(_r/255.0f, _g/255.0f, _b/255.0f);
-		        
-        _this.color = color;   
+        _this.color = new Color(_r/255.0f, _g/255.0f, _b/255.0f);
     }
 	
 	public static void SetColor(this UISprite _this, int _r, int _g, int _b)
     {
-		Color color = new Color(_r/255.0f, _g/255.0f, _b/255.0f);
-		        
-        _this.color = color;   
+        _this.color = new Color(_r/255.0f, _g/255.0f, _b/255.0f);
     }
 
     public static void InVisible(this tk2dSprite _this)

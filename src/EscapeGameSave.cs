@@ -70,18 +70,16 @@ public class EscapeGameSave : MonoBehaviour {
 
 	public static bool isLovery(int _no){
 		string key = PublicMethod.StringBuild("loveryChoose_", _no);
-		var cango = PlayerPrefs.GetString(key, string.Empty) == "true" ? true : false ;
-		return cango;
+		return PlayerPrefs.GetString(key, string.Empty) == "true";
 	}
 
 	public static bool isCanTrue(){
-		int a = 0;
+		int loveryCount = 0;
 		for(int i = 0; i <= 20; i++){
 				string key = PublicMethod.StringBuild("loveryChoose_", i);
-				var cango = PlayerPrefs.GetString(key, string.Empty) == "true" ? true : false ;
-				if(cango)a++;
+				if(PlayerPrefs.GetString(key, string.Empty) == "true")loveryCount++;
 		}
-		return a == 20;
+		return loveryCount == 20;
 	}
 
 	public static void SavePushChooseBtn(int _no){

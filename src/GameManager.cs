@@ -133,10 +133,8 @@ public class GameManager : Singleton<GameManager>
 
 	private void GetSetChooseWord()
 	{
-		var wordA = ChooseTextData[0];
-		var wordB = ChooseTextData[1]; 
-		UiManager.ChooseLabel[0].text = wordA;
-		UiManager.ChooseLabel[1].text = wordB; 
+		UiManager.ChooseLabel[0].text = ChooseTextData[0];
+		UiManager.ChooseLabel[1].text = ChooseTextData[1]; 
 	}
 	private void SetPushedEffect()
 	{
@@ -174,8 +172,7 @@ public class GameManager : Singleton<GameManager>
 //イニシャルルーム設定
 	private void SetStartRoom() {
 		Room = Singleton<EscapeGameData.EscapeGame>.Instance.Room;
-		int startNo = (int)startRoomName;
-		Room.OptionalRroomToMove(this.Room.RoomNo, startNo, EscapeGameData.SoundSwitch.OFF);
+		Room.OptionalRroomToMove(this.Room.RoomNo, (int)startRoomName, EscapeGameData.SoundSwitch.OFF);
 	}
 
 	protected void MemoryGetCollection(int _no) 
@@ -192,8 +189,7 @@ public class GameManager : Singleton<GameManager>
 	{
 		var num = 0;
 		for(int i = 0; i < 5; i++){
-			bool flag = isGetCollection(i);
-			if(flag) num++;
+			if(isGetCollection(i)) num++;
 		}
 		return num;
 
@@ -202,8 +198,7 @@ public class GameManager : Singleton<GameManager>
 	{
 		var num = 0;
 		for(int i = 0; i < 5; i++){
-			bool flag = PlayerPrefs.GetString("Collection" + i, defaultValue:string.Empty) == "true"? true: false;
-			if(flag) num++;
+			if(PlayerPrefs.GetString("Collection" + i, defaultValue:string.Empty) == "true") num++;
 		}
 		return num == 5? true: false;
 	}
@@ -461,15 +456,15 @@ public class GameManager : Singleton<GameManager>
 
 	public virtual void AnswerCheckChoose(int _answerNo) 
 	{
-		var nowStageNo = EscapeGameData.EscapeGame.NowStageNo -1;
+		var stageIndex = EscapeGameData.EscapeGame.NowStageNo -1;
 		if(_answerNo == 正解ボタンの番号)
 		{
 			Singleton<EscapeGameData.EscapeGame>.Instance.Effet.LoveryHeartEffet();
 			commonIterator = HeartEffectWait(1.5f, converSation);
-			LoadInsertTrueReaction(nowStageNo);
+			LoadInsertTrueReaction(stageIndex);
 			EscapeGameSave.LoverySave();
 		}else{
-			LoadInsertBadReaction(nowStageNo);
+			LoadInsertBadReaction(stageIndex);
 			commonIterator = null;
 		}
 		if(!commonIterator.IsNull()) StartCoroutine(commonIterator);
@@ -840,38 +835,31 @@ public class GameManager : Singleton<GameManager>
 	}
 	protected virtual void KitchenSerif()
 	{
-		var num = Random.Range(0,2);
-		LoadSetCommonShortSerif(num);
+		LoadSetCommonShortSerif(Random.Range(0,2));
 	}
 	protected virtual void HallSerif()
 	{
-		var num = Random.Range(2,4);
-		LoadSetCommonShortSerif(num);
+		LoadSetCommonShortSerif(Random.Range(2,4));
 	}
 	protected virtual void WashStandSerif()
 	{
-		var num = Random.Range(4,6);
-		LoadSetCommonShortSerif(num);
+		LoadSetCommonShortSerif(Random.Range(4,6));
 	}
 	protected virtual void RoomBedSerif()
 	{
-		var num = Random.Range(6,8);
-		LoadSetCommonShortSerif(num);
+		LoadSetCommonShortSerif(Random.Range(6,8));
 	}
 	protected virtual void RoomSofaSerif()
 	{
-		var num = Random.Range(8,10);
-		LoadSetCommonShortSerif(num);
+		LoadSetCommonShortSerif(Random.Range(8,10));
 	}
 	protected virtual void ToiletSerif()
 	{
-		var num = Random.Range(10,12);
-		LoadSetCommonShortSerif(num);
+		LoadSetCommonShortSerif(Random.Range(10,12));
 	}
 	protected virtual void BathSerif()
 	{
-		var num = Random.Range(12,14);
-		LoadSetCommonShortSerif(num);
+		LoadSetCommonShortSerif(Random.Range(12,14));
 	}
 	protected virtual void ItemBoxSerif()
 	{

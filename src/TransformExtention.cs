@@ -74,8 +74,7 @@ public static class TransformExtention
 
     public static Vector3 ScreenPos( this Transform _this, Camera camera)
     {
-        var pos = camera.WorldToScreenPoint(_this.position);
-        return pos;
+        return camera.WorldToScreenPoint(_this.position);
     }
 
     public static void SetLightPos(this Light _light, Vector3 _pos)
