@@ -269,27 +269,27 @@ public class BtnManager : UIManager
 	private void EnableMoveArrowBtn()
 	{
 		//左矢印なら
-		if ( !ActiveExtention.ActiveSelf(btn[0]) 
+		if ( !ActiveExtention.ActiveSelf(btn[(int)EscapeGameData.BtnName.btnLeft]) 
 		   && IsRoomEnableLeftArrow() == true)
 		{
-			ActiveExtention.SetActive(btn[0], true);
+			ActiveExtention.SetActive(btn[(int)EscapeGameData.BtnName.btnLeft], true);
 		}
-		else if( ActiveExtention.ActiveSelf(btn[0]) 
+		else if( ActiveExtention.ActiveSelf(btn[(int)EscapeGameData.BtnName.btnLeft]) 
 		        && IsRoomEnableLeftArrow() == false )
 		{
-			ActiveExtention.SetActive(btn[0], false);
+			ActiveExtention.SetActive(btn[(int)EscapeGameData.BtnName.btnLeft], false);
 		}
 		
 		//右矢印なら
-		if ( !ActiveExtention.ActiveSelf(btn[1]) 
+		if ( !ActiveExtention.ActiveSelf(btn[(int)EscapeGameData.BtnName.btnRight]) 
 		   && IsRoomEnableRightArrow() == true)
 		{
-			ActiveExtention.SetActive(btn[1], true);
+			ActiveExtention.SetActive(btn[(int)EscapeGameData.BtnName.btnRight], true);
 		}
-		else if ( ActiveExtention.ActiveSelf(btn[1]) 
+		else if ( ActiveExtention.ActiveSelf(btn[(int)EscapeGameData.BtnName.btnRight]) 
 		          && IsRoomEnableRightArrow() == false)
 		{
-			ActiveExtention.SetActive(btn[1], false);
+			ActiveExtention.SetActive(btn[(int)EscapeGameData.BtnName.btnRight], false);
 		}
 	}
 

@@ -246,7 +246,7 @@ public class ItemManager : MonoBehaviour {
 
     public void UseItemViewDisable(string UseItemName) {
 
-        bool flag = false;
+        bool foundEmpty = false;
 
         for (int i = 0; i < ownItem.Length; i++) {
 
@@ -260,8 +260,8 @@ public class ItemManager : MonoBehaviour {
             }
 
 
-            if (!ownItem[i].isRenderer() && !flag) {
-                flag = true;
+            if (!ownItem[i].isRenderer() && !foundEmpty) {
+                foundEmpty = true;
                 itemEmpty = i;
             }
 

@@ -16,8 +16,7 @@ public static class MyEffect
 
     public static bool isReviewed()
     {
-        string str = PlayerPrefs.GetString("AnswerReview", string.Empty);
-        return (str == "ReviewOK");
+        return PlayerPrefs.GetString("AnswerReview", string.Empty) == "ReviewOK";
     }
     #endregion
 
@@ -345,8 +344,6 @@ public static class MyEffect
     public static IEnumerator ColorFade(SpriteRenderer[] _sprite, float _time, float _targetR = 255, float _targetG = 255, float _targetB = 255, Action cb = null)
     {
         float addTime = 0f;
-
-        int count = _sprite.Length;
 
         List<float> startR = new List<float>();
         List<float> startG = new List<float>();

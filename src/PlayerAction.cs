@@ -217,9 +217,7 @@ public class PlayerAction : Singleton<PlayerAction> {
 
             if (Physics.Raycast(ray, out hit, Mathf.Infinity)) {
 
-                TouchPhase phase = touch.phase;
-
-                switch (phase) {
+                switch (touch.phase) {
 
                     case TouchPhase.Ended:
 

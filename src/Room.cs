@@ -294,7 +294,7 @@ public class Room : Singleton<Room> {
 
         EscapeGame.ZoomOutAdSetting();
 
-        Singleton<EscapeGame>.Instance.BtnManager.btn[2].SetActive(false);
+        Singleton<EscapeGame>.Instance.BtnManager.btn[(int)BtnName.btnUpClose].SetActive(false);
 
         gimmicUpCount--;
 
@@ -484,7 +484,7 @@ public class Room : Singleton<Room> {
             //でぃすえーぶるします。
             uiManager.wordsCollider.InVailCollider();
         }
-        Singleton<EscapeGame>.Instance.BtnManager.btn[3].SetActive(false);
+        Singleton<EscapeGame>.Instance.BtnManager.btn[(int)BtnName.btnItemClose].SetActive(false);
         Singleton<EscapeGame>.Instance.BtnManager.BtnSetter();
         Singleton<EscapeGame>.Instance.Character.TextWindowViewControler();
 

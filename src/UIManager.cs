@@ -158,9 +158,9 @@ public partial class UIManager : MonoBehaviour
     /// </summary>
     void MakeRoomNamePlate()
     {
-        foreach (string arrowName in Enum.GetNames(typeof(RoomName)))
+        foreach (string roomLabel in Enum.GetNames(typeof(RoomName)))
         {
-            roomName.Add(arrowName.ToString());
+            roomName.Add(roomLabel);
         }
     }
 
@@ -280,8 +280,8 @@ public partial class UIManager : MonoBehaviour
 
         if (EscapeGame.NowStageNo < 10)
         {
-            menuStageNo[0].spriteName = PublicMethod.StringBuild(new object[] { "menu_数字_" + EscapeGame.NowStageNo });
-            jointStageNo[0].spriteName = PublicMethod.StringBuild(new object[] { "menu_数字_" + EscapeGame.NowStageNo });
+            menuStageNo[0].spriteName = PublicMethod.StringBuild("menu_数字_" + EscapeGame.NowStageNo);
+            jointStageNo[0].spriteName = PublicMethod.StringBuild("menu_数字_" + EscapeGame.NowStageNo);
         }
         else if (EscapeGame.NowStageNo >= 10)
         {
@@ -291,10 +291,10 @@ public partial class UIManager : MonoBehaviour
             int.TryParse(stageNo.Substring(1), out firstNo);
             int.TryParse(stageNo.Substring(0, 1), out secoundNo);
 
-            menuStageNo[1].spriteName = PublicMethod.StringBuild(new object[] { "menu_数字_" + secoundNo });
-            menuStageNo[0].spriteName = PublicMethod.StringBuild(new object[] { "menu_数字_" + firstNo });
-            jointStageNo[1].spriteName = PublicMethod.StringBuild(new object[] { "menu_数字_" + secoundNo });
-            jointStageNo[0].spriteName = PublicMethod.StringBuild(new object[] { "menu_数字_" + firstNo });
+            menuStageNo[1].spriteName = PublicMethod.StringBuild("menu_数字_" + secoundNo);
+            menuStageNo[0].spriteName = PublicMethod.StringBuild("menu_数字_" + firstNo);
+            jointStageNo[1].spriteName = PublicMethod.StringBuild("menu_数字_" + secoundNo);
+            jointStageNo[0].spriteName = PublicMethod.StringBuild("menu_数字_" + firstNo);
         }
 
         menu.SetActive(false);
@@ -310,8 +310,7 @@ public partial class UIManager : MonoBehaviour
         {
             return;
         }
-        int actSceneRoomNo = EscapeGame.Instance.Room.RoomNo;
-        locationLabel.text = roomName[actSceneRoomNo];
+        locationLabel.text = roomName[EscapeGame.Instance.Room.RoomNo];
     }
 
     #endregion

@@ -6,8 +6,7 @@ public partial class UIManager : MonoBehaviour
     #region　エフェクトと共にジョイント表示を動かす場所
     public void ShowJoint()
     {
-        GameObject joint = inActivs[ (int)UIManager.InActive.joint];
-        joint.SetActive(true);
+        inActivs[(int)UIManager.InActive.joint].SetActive(true);
     }
     #endregion
 
