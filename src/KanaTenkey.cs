@@ -31,8 +31,8 @@ public class KanaTenkey : Tenkey
     protected override void DisplayChange()
     {
         //変更文字をセットするだけ
-        string killName = PublicMethod.StringBuild(かなの基本画像名, kana[count[TouchedNo]]);
-        tenkeyDisplay[TouchedNo].SetSprite(killName);
+        string spriteName = PublicMethod.StringBuild(かなの基本画像名, kana[count[TouchedNo]]);
+        tenkeyDisplay[TouchedNo].SetSprite(spriteName);
         base.DisplayChange();
     }
 

@@ -16,8 +16,8 @@ public class MarkTenkey : Tenkey
     protected override void DisplayChange()
     {
         //変更文字をセットするだけ
-        string killName = PublicMethod.StringBuild(画像の基本画像名, count[TouchedNo]);
-        tenkeyDisplay[TouchedNo].SetSprite(killName);
+        string spriteName = PublicMethod.StringBuild(画像の基本画像名, count[TouchedNo]);
+        tenkeyDisplay[TouchedNo].SetSprite(spriteName);
         base.DisplayChange();
     }
 

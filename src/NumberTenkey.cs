@@ -16,8 +16,8 @@ public class NumberTenkey : Tenkey
     protected override void DisplayChange()
     {
         //変更文字をセットするだけ
-        string killName = PublicMethod.StringBuild(数字の基本画像名, count[TouchedNo]);
-        tenkeyDisplay[TouchedNo].SetSprite(killName);
+        string spriteName = PublicMethod.StringBuild(数字の基本画像名, count[TouchedNo]);
+        tenkeyDisplay[TouchedNo].SetSprite(spriteName);
         base.DisplayChange();
     }
 

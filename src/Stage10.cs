@@ -68,8 +68,8 @@ public class Stage10 : GameManager {
     {
         // Same test as HasFlag: with flag 1, 1 & 1 is nonzero so the base opens the box; with 0 it
         // returns.
-        bool _isActive = (((int)StageFlag.isMatchTenkey & (int)flag) != 0);
-        if (!_isActive) return;
+        bool isMatchTenkey = (((int)StageFlag.isMatchTenkey & (int)flag) != 0);
+        if (!isMatchTenkey) return;
         base.OpenItemBox();
     }
 

@@ -154,8 +154,8 @@ public class Stage11 : GameManager {
     void RemoveBerry()
     {
         // Only the first tap acts: it hides the berry, shows the letter and sets isRemoveBerry.
-        bool _isActive = (((int)StageFlag.isRemoveBerry & (int)flag) != 0);
-        if (_isActive) return;
+        bool isRemoveBerry = (((int)StageFlag.isRemoveBerry & (int)flag) != 0);
+        if (isRemoveBerry) return;
         bgBerry.SetActive(false);
         bgLetter.SetActive(true);
         flag |= StageFlag.isRemoveBerry;

@@ -168,7 +168,7 @@ public class Stage12 : GameManager
         {
             return;
         }
-        ItemManager.ItemGet(1, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+        ItemManager.ItemGet(1, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
         flag |= StageFlag.isGetLighter;
     }
 
@@ -244,7 +244,7 @@ public class Stage12 : GameManager
         {
             return;
         }
-        ItemManager.ItemGet(0, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+        ItemManager.ItemGet(0, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
         StageClear();
         isGetLetter = true;
     }

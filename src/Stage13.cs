@@ -186,7 +186,7 @@ public class Stage13 : GameManager
         }
         ItemManager.UseItemViewDisable("st13itemStamp0");
         ItemManager.UseItemViewDisable("st13itemInk");
-        ItemManager.ItemGet(3, SoundSwitch.OFF, global::ItemManager.ScreenUp.On);
+        ItemManager.ItemGet(3, SoundSwitch.OFF, ItemManager.ScreenUp.On);
         ItemManager.ChangeItemState("st13itemStamp0", "st13itemStamp1");
         flag |= StageFlag.isSetInk;
     }
@@ -201,7 +201,7 @@ public class Stage13 : GameManager
             return;
         }
 
-        ItemManager.ItemGet(1, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+        ItemManager.ItemGet(1, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
         flag |= StageFlag.isGetInk;
     }
 
@@ -214,7 +214,7 @@ public class Stage13 : GameManager
         {
             return;
         }
-        ItemManager.ItemGet(2, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+        ItemManager.ItemGet(2, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
         flag |= StageFlag.isGetStamp;
     }
 
@@ -227,7 +227,7 @@ public class Stage13 : GameManager
         {
             return;
         }
-        ItemManager.ItemGet(0, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+        ItemManager.ItemGet(0, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
         StageClear();
         isGetLetter = true;
     }

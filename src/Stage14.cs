@@ -151,8 +151,8 @@ public class Stage14 : GameManager
     /// </summary>
     private void FadeInHintMark()
     {
-        IEnumerator[] i = new IEnumerator[2];
-        for (int k = 0; k < i.Length; k++)
+        IEnumerator[] fades = new IEnumerator[2];
+        for (int k = 0; k < fades.Length; k++)
         {
             commonIterator = MyEffect.AlphaFade(hintMark[k], 0.8f, 255, 
                 () =>
@@ -174,7 +174,7 @@ public class Stage14 : GameManager
             return;
         }
         flag |= StageFlag.isGetToiFlower;
-        ItemManager.ItemGet(1, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+        ItemManager.ItemGet(1, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
         bgToiFlowerOnPot.SetActive(false);
     }
 
@@ -187,7 +187,7 @@ public class Stage14 : GameManager
         {
             return;
         }
-        ItemManager.ItemGet(0, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+        ItemManager.ItemGet(0, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
         StageClear();
         isGetLetter = true;
     }

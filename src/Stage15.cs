@@ -146,7 +146,7 @@ public class Stage15 : GameManager
             return;
         }
         bgPanToster.SetActive(false);
-        ItemManager.ItemGet(2, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+        ItemManager.ItemGet(2, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
         flag |= StageFlag.isGetGrilBread;
     }
 
@@ -197,7 +197,7 @@ public class Stage15 : GameManager
         {
             return;
         }
-        ItemManager.ItemGet(1, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+        ItemManager.ItemGet(1, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
         flag |= StageFlag.isGetBreadOnDish;
     } 
 
@@ -211,7 +211,7 @@ public class Stage15 : GameManager
         {
             return;
         }
-        ItemManager.ItemGet(0, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+        ItemManager.ItemGet(0, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
         StageClear();
         isGetLetter = true;
     }

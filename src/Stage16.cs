@@ -139,7 +139,7 @@ public class Stage16 : GameManager
         {
             return;
         }
-        ItemManager.ItemGet(1, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+        ItemManager.ItemGet(1, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
         flag |= StageFlag.isGetSlipperLeft;
     }
 
@@ -177,7 +177,7 @@ public class Stage16 : GameManager
         if (useSlipper)
         {
             DisableItemSlipper();
-            ItemManager.ItemGet(3, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+            ItemManager.ItemGet(3, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
             Room.ZoomItemAction("st16itemSlipper", EscapeGameData.SoundSwitch.ON);
         }
     }
@@ -197,7 +197,7 @@ public class Stage16 : GameManager
         if (useSlipper)
         {
             DisableItemSlipper();
-            ItemManager.ItemGet(3, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+            ItemManager.ItemGet(3, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
             Room.ZoomItemAction("st16itemSlipper", EscapeGameData.SoundSwitch.ON);
         }
     }
@@ -218,7 +218,7 @@ public class Stage16 : GameManager
         {
             return;
         }
-        ItemManager.ItemGet(2, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+        ItemManager.ItemGet(2, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
         flag |= StageFlag.isGetSlipperRight;
     }
 
@@ -231,7 +231,7 @@ public class Stage16 : GameManager
         {
             return;
         }
-        ItemManager.ItemGet(0, EscapeGameData.SoundSwitch.ON, global::ItemManager.ScreenUp.OFF);
+        ItemManager.ItemGet(0, EscapeGameData.SoundSwitch.ON, ItemManager.ScreenUp.OFF);
         StageClear();
         isGetLetter = true;
     }

@@ -31,7 +31,7 @@ public class Stage17 : GameManager {
     SpriteRenderer[] dac;
     
     
-    StageFlag flag = StageFlag.none | StageFlag.none;//条件をいれるフラグ、
+    StageFlag flag = StageFlag.none;//条件をいれるフラグ、
 
     //上下の向きをチェンジしたかどうかを表す
     bool isChangeDirection = false;

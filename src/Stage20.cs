@@ -269,13 +269,10 @@ public class Stage20 : GameManager
 
     private void GetSetSecoundChooseWord()
     {
-        List<string> chooseNoList = GameData.SerifData.ChooseWord[20].Text;
+        List<string> chooseWordList = GameData.SerifData.ChooseWord[20].Text;
 
-        string chooseNo0String = chooseNoList[0];
-        string chooseNo1String = chooseNoList[1];
-
-        UiManager.ChooseLabel[0].text = chooseNo0String;
-        UiManager.ChooseLabel[1].text = chooseNo1String;
+        UiManager.ChooseLabel[0].text = chooseWordList[0];
+        UiManager.ChooseLabel[1].text = chooseWordList[1];
 
         SetChooseBtnColor();
     }
@@ -344,7 +341,7 @@ public class Stage20 : GameManager
         );
         yield return StartCoroutine(commonIterator);
 
-        commonIterator = MyEffect.AlphaFade(shihoCryPicture, 0.8f, 00f, () =>
+        commonIterator = MyEffect.AlphaFade(shihoCryPicture, 0.8f, 0f, () =>
         {
             UiManager.DisableDefece();
             EscapeGame.Instance.EndResetCoroutine(commonIterator);
@@ -380,7 +377,7 @@ public class Stage20 : GameManager
         }
 
 
-        commonIterator = MyEffect.AlphaFade(flushMemory, 0.8f, 00f, () =>
+        commonIterator = MyEffect.AlphaFade(flushMemory, 0.8f, 0f, () =>
         {
             for (int i = 0; i < flushMemory.Length; i++)
             {
@@ -417,7 +414,7 @@ public class Stage20 : GameManager
 
         yield return StartCoroutine(commonIterator);
 
-        commonIterator = MyEffect.AlphaFade(blackOutEffect, 1.5f, 00f, () =>
+        commonIterator = MyEffect.AlphaFade(blackOutEffect, 1.5f, 0f, () =>
         {
             UiManager.DisableDefece();
             Character.ShowShiho();
@@ -526,7 +523,7 @@ public class Stage20 : GameManager
 
         SpriteRenderer[] sprits = new SpriteRenderer[]{trueDeskPicture,trueFadeLetter};
         
-        commonIterator = MyEffect.AlphaFade(sprits, 1.50f, 00f, () =>
+        commonIterator = MyEffect.AlphaFade(sprits, 1.50f, 0f, () =>
         {
             EscapeGame.Instance.EndResetCoroutine(commonIterator);
         }
@@ -534,7 +531,7 @@ public class Stage20 : GameManager
         yield return StartCoroutine(commonIterator);
 
 
-        commonIterator = MyEffect.AlphaFade(blackOutEffect, 1.5f, 00f, () =>
+        commonIterator = MyEffect.AlphaFade(blackOutEffect, 1.5f, 0f, () =>
         {
             Singleton<EscapeGame>.Instance.Character.ShowShiho();
             UiManager.DisableDefece();

@@ -10,9 +10,7 @@ public class TenkeyBtn : MonoBehaviour
 	[SerializeField] private Tenkey pearent;
 	private void OnMouseDown ()
 	{
-		string name = transform.name;
-		
-		SendBtnName(name);
+		SendBtnName(transform.name);
 	}
 	
 	private void SendBtnName(string _name)
